@@ -1,0 +1,42 @@
+using System.CodeDom.Compiler;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+
+namespace Evtanix.GameLibraryOptimizer.Gui.Styles
+{
+  public partial class WindowStyle: ResourceDictionary
+  {
+    public WindowStyle()
+    {
+      InitializeComponent();
+    }
+
+    /// <summary>
+    /// The sender sits inside a Window's control template, so TemplatedParent is that Window.
+    /// </summary>
+    private void CloseClick(object sender, RoutedEventArgs e)
+    {
+      ((Window)(sender as FrameworkElement).TemplatedParent).Close();
+    }
+
+    private void MaximizeRestoreClick(object sender, RoutedEventArgs e)
+    {
+      Window w = (Window)(sender as FrameworkElement).TemplatedParent;
+      // Any state other than Normal restores to Normal.
+      if(w.WindowState == WindowState.Normal)
+      {
+        w.WindowState = WindowState.Maximized;
+      }
+      else
+      {
+        w.WindowState = WindowState.Normal;
+      }
+    }
+
+    private void MinimizeClick(object sender, RoutedEventArgs e)
+    {
+      ((Window)(sender as FrameworkElement).TemplatedParent).WindowState = WindowState.Minimized;
+    }
+  }
+}

@@ -1,0 +1,34 @@
+using Caliburn.Micro;
+using Evtanix.TabbedWindowManager.Gui.Types;
+using System;
+
+namespace Evtanix.TabbedWindowManager.Gui.ViewModels
+{
+    class TrialOverViewModel : Screen
+    {
+        public TrialOverViewModel()
+        {
+            DisplayName = Strings.TrialOver.WindowTitle;
+        }
+
+        /// <summary>
+        /// Close with the continue exit code.
+        /// </summary>
+        public void Continue()
+        {
+            // The chosen State becomes the process exit code, so whatever reads it can tell
+            // Continue from BuyAndQuit.
+            System.Environment.ExitCode = (int)State.Continue;
+            TryClose(null);
+        }
+
+        /// <summary>
+        /// Close with the buy-and-quit exit code.
+        /// </summary>
+        public void Buy()
+        {
+            System.Environment.ExitCode = (int)State.BuyAndQuit;
+            TryClose(null);
+        }
+    }
+}
