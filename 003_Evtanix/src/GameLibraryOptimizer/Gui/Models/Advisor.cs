@@ -241,6 +241,32 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
         private IReactiveDerivedList<Advice> _ignoredAdvices;
 
         /// <summary>
+        /// Builds the advices, the active list (applicable, neither ignored nor snoozed) and the
+        /// ignored list (applicable and ignored), checks them once, then every 5 seconds.
+        /// </summary>
+        public Advisor(DriveList DriveList, SteamLibraryList LibraryList, SteamApplicationList ApplicationList, IWorkExecutor WorkExecutor,
+            UserData UserData, Configuration Configuration, SteamConfiguration SteamConfiguration)
+        {
+            _driveList = DriveList;
+            _libraryList = LibraryList;
+            _applicationList = ApplicationList;
+            _workExecutor = WorkExecutor;
+            _userData = UserData;
+            _configuration = Configuration;
+            _steamConfiguration = SteamConfiguration;
+
+            _advices = new ReactiveList<Advice> { ChangeTrackingEnabled = true };
+            CreateAdvices();
+            ActiveAdvices = _advices.CreateDerivedCollection(x => x, x => x.IsApplicable && !x.IsIgnored && !x.IsSnoozed);
+            IgnoredAdvices = _advices.CreateDerivedCollection(x => x, x => x.IsApplicable && x.IsIgnored && !x.IsSnoozed);
+            Refresh();
+
+            _timer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(5) };
+            _timer.Tick += _timer_Tick;
+            _timer.Start();
+        }
+
+        /// <summary>
         /// Per-drive advice ids carry only the first character of the drive path, so "D:\" gives
         /// ids such as "MakeRoomOnD", and ignore state is stored per drive letter. Per-drive
         /// advices are built for the drives listed when this runs; a drive added later gets none.
@@ -249,11 +275,11 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
         {
             // One Drive Detected
             _advices.Add(new Advice(_userData, "OnlyOneDriveDetected", "Install an additional, faster drive", "This computer only has one drive. At least two drives are required, preferably one large and one fast.",
-                () => _driveList.Count == 1, () => { Process.Start("https://www.vendor.example/get-a-ssd"); }, "Buy", IsIgnorable: false, IsSnoozable: false));
+                () => _driveList.Count == 1, () => { Process.Start(new ProcessStartInfo("https://www.vendor.example/get-a-ssd") { UseShellExecute = true }); }, "Buy", IsIgnorable: false, IsSnoozable: false));
 
             // Steam not installed
             _advices.Add(new Advice(_userData, "SteamNotInstalled", "Install Steam", String.Format("{0} can only optimize Steam games but Steam is not installed on this computer.", BuildEnv.PRODUCT_NAME),
-                () => !_steamConfiguration.IsInstalled, () => { Process.Start("https://store.steampowered.com/"); }, "Download Steam", IsIgnorable: false, IsSnoozable: false));
+                () => !_steamConfiguration.IsInstalled, () => { Process.Start(new ProcessStartInfo("https://store.steampowered.com/") { UseShellExecute = true }); }, "Download Steam", IsIgnorable: false, IsSnoozable: false));
 
             // No Steam Games Detected
             _advices.Add(new Advice(_userData, "NoGamesDetected", "Install Steam games", String.Format("{0} can only optimize Steam games but there are no Steam games on this computer.", BuildEnv.PRODUCT_NAME),

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
-using System.Reactive.Windows.Threading;
 using System.Windows.Threading;
 
 namespace Evtanix.GameLibraryOptimizer.Gui.Models

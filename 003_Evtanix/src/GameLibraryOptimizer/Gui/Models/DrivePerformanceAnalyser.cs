@@ -7,7 +7,6 @@ using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
-using System.Reactive.Windows.Threading;
 using System.Windows.Threading;
 
 namespace Evtanix.GameLibraryOptimizer.Gui.Models

@@ -9,6 +9,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
     {
         /// <summary>
         /// Gets or creates a resource.
+        /// The class and new() constraints let Get build a T with new T().
         /// </summary>
         /// <typeparam name="T">Enforces a default constructor if the resource is created.</typeparam>
         /// <returns>A shared resource.</returns>
@@ -19,18 +20,5 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
         /// </summary>
         /// <param name="Resource">A resource.</param>
         void Release(object Resource);
-    }
-
-    /// <summary>
-    /// Shared workload resource consumer.
-    /// </summary>
-    internal interface ISharedWorkloadResourceConsumer
-    {
-        /// <summary>
-        /// Indicates the necessity of physical presence of the resource corresponding to a type.
-        /// The consumer may return true even if not using, but should return false if no more
-        ///  using.
-        /// </summary>
-        bool NeedSharedResource(Type Type);
     }
 }

@@ -1,30 +1,12 @@
 using ReactiveUI;
+using System.ComponentModel;
 
 namespace Evtanix.GameLibraryOptimizer.Gui.Models
 {
     /// <summary>
-    /// Work executor state.
-    /// </summary>
-    public enum WorkExecutorState
-    {
-        /// <summary>
-        /// Ready state. No run is requested.
-        /// </summary>
-        Ready,
-        /// <summary>
-        /// Active state. The run is in progress.
-        /// </summary>
-        Started,
-        /// <summary>
-        /// Paused state. The run is in progress.
-        /// </summary>
-        Paused
-    }
-
-    /// <summary>
     /// Progressing work executor.
     /// </summary>
-    internal interface IWorkExecutor
+    internal interface IWorkExecutor : INotifyPropertyChanged
     {
         /// <summary>
         /// <see cref="WorkExecutorState">Workload state</see>.
@@ -36,6 +18,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
         IWorkload CurrentWorkload { get; }
         /// <summary>
         /// Estimated amount of work units done.
+        /// The work counters are long, so totals larger than the int range fit.
         /// </summary>
         long WorkDone { get; }
         /// <summary>
@@ -53,6 +36,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
         double ProgressState { get; }
         /// <summary>
         /// <see cref="IWorkload">Workload</see> list prepared by the user.
+        /// ReactiveList raises change notifications, so views can follow queue changes.
         /// </summary>
         ReactiveList<IWorkload> QueuedWorkloads { get; }
         /// <summary>

@@ -45,7 +45,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                 {
                     try
                     {
-                        SignedLicense = new SignedLicense(licenseFile, isFilePath: true);
+                        SignedLicense = new SignedLicense(licenseFile, FromFile: true);
                     }
                     catch (Exception)
                     {
@@ -236,7 +236,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             if (SignedLicense == null)
                 return false;
 
-            License license = m_licenseVerifier.Verify(SignedLicense);
+            Evtanix.CryptoLicense.License license = m_licenseVerifier.Verify(SignedLicense);
             if (license == null)
                 return false;
 
@@ -278,7 +278,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             string licenseUrl = $"{BuildEnv.TRIAL_LICENSE_SERVER_URL}?id={AppUtils.GetUserId().Replace("+", "%2b")}";
             // Network and HTTP errors propagate to the caller. The response body is treated as
             // licence content, then validated and saved through the setter.
-            SignedLicense = new SignedLicense(HttpGet(licenseUrl), isFilePath: false);
+            SignedLicense = new SignedLicense(HttpGet(licenseUrl), FromFile: false);
         }
 
         string HttpGet(string Uri)

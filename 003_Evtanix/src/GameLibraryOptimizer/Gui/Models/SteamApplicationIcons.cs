@@ -1,4 +1,3 @@
-using Evtanix.GameLibraryOptimizer.Gui.Helper;
 using NLog;
 using System;
 using System.Collections.Generic;

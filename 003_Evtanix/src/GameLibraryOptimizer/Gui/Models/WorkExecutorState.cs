@@ -1,10 +1,22 @@
-namespace Evtanix.GameLibraryOptimizer.Gui.Models {
+namespace Evtanix.GameLibraryOptimizer.Gui.Models
+{
     /// <summary>
+    /// Work executor state.
     /// Ready is zero, so a default-initialised executor state reads as Ready.
     /// </summary>
-    enum WorkExecutorState {
+    public enum WorkExecutorState
+    {
+        /// <summary>
+        /// Ready state. No run is requested.
+        /// </summary>
         Ready,
+        /// <summary>
+        /// Active state. The run is in progress.
+        /// </summary>
         Started,
-        Paused,
+        /// <summary>
+        /// Paused state. The run is in progress.
+        /// </summary>
+        Paused
     }
 }

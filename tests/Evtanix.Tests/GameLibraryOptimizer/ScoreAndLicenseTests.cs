@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using Evtanix.CryptoLicense;
+using Evtanix.GameLibraryOptimizer.Gui.Models;
+using Evtanix.Tests.CryptoLicense;
+using Xunit;
+
+namespace Evtanix.Tests.GameLibraryOptimizer
+{
+    public class ScoreAndLicenseTests
+    {
+        [Fact]
+        public void CompositeScoreFollowsItsComponents()
+        {
+            var novelty = new Score { Value = 0.5 };
+            var lastUsed = new Score { Value = 0.25 };
+            var composite = new CompositeScore { Components = { novelty, lastUsed } };
+            var changes = new List<string>();
+            composite.PropertyChanged += (sender, e) => changes.Add(e.PropertyName);
+
+            lastUsed.Value = 1;
+
+            Assert.Equal(1.5, composite.Value);
+            Assert.Equal(new[] { "Value" }, changes);
+        }
+
+        /// <summary>
+        /// LicenseManager's constructor holds a WPF message box (Steam edition), which cannot load
+        /// here: the manager is built without it, with the verifier of the program's own key.
+        /// </summary>
+        private static LicenseManager MakeLicenseManager()
+        {
+            var manager = (LicenseManager)RuntimeHelpers.GetUninitializedObject(typeof(LicenseManager));
+            SteamFixture.Set(manager, "m_licenseVerifier", new LicenseVerifier(new PublicKey(Evtanix.GameLibraryOptimizer.Gui.Properties.Resources.PublicKey)));
+            return manager;
+        }
+
+        [Fact]
+        public void WithoutLicenceOrWithOneSignedByAnotherKeyTheProgramStaysUnlicensed()
+        {
+            var manager = MakeLicenseManager();
+            Assert.False(manager.ValidateSignedLicense());
+            Assert.False(manager.IsLicensed);
+
+            var licence = new License { [License.KEY_TYPE] = License.VALUE_TYPE_USER, [License.KEY_FULLNAME] = "Ada" };
+            manager.SignedLicense = Keys.Sign(licence);
+
+            Assert.False(manager.IsLicensed);
+            Assert.False(manager.IsTrial);
+            Assert.Null(manager.LicenseName);
+        }
+    }
+}
