@@ -18,14 +18,13 @@ using Newtonsoft.Json;
 using Evtanix.GameLibraryOptimizer.Gui.Models;
 using ReactiveUI;
 using MaterialDesignThemes.Wpf;
-using Evtanix.GameLibraryOptimizer.Gui.Bond;
 
 namespace Evtanix.GameLibraryOptimizer.Gui
 {
     // The entry point for WPF code. It is responsible for initializing the Caliburn framework and the internal services.
     internal class GuiBootstrapper : BootstrapperBase
     {
-        private static Logger AnotarLogger = LogManager.GetLogger(typeof(GuiBootstrapper).FullName);
+        private static Logger AnotarLogger = NLog.LogManager.GetLogger(typeof(GuiBootstrapper).FullName);
 
         private CommandLineArguments _arguments = new CommandLineArguments();
         private Mutex _mutex;

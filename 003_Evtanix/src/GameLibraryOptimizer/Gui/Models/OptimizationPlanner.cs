@@ -1,5 +1,6 @@
 using Evtanix.GameLibraryOptimizer.Bond;
 using Evtanix.GameLibraryOptimizer.Gui.Converters;
+using Evtanix.GameLibraryOptimizer.Gui.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -6,7 +6,6 @@ using System.Windows.Media.Effects;
 using ReactiveUI;
 using System.Reactive.Linq;
 using System.Reactive.Concurrency;
-using CryptoLicense.Net.License;
 using CommandLine;
 using Evtanix.GameLibraryOptimizer.Gui.Views;
 using MaterialDesignThemes.Wpf;
@@ -17,7 +16,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
 {
 	/// <summary>
 	/// Compact window that queues one background optimization run, shows itself only while work is
-	/// running, and closes once the executor returns to Idle, unless ConnectToSteam is set.
+	/// running, and closes once the executor returns to Ready, unless ConnectToSteam is set.
 	/// </summary>
 	class CompactHomeViewModel: Screen
 	{
@@ -90,18 +89,18 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
 			WorkExecutorViewModel.WorkExecutor.QueuedWorkloads.Add(new OptimizeApplications(_optimizationPlanner));
 
 
-			// WhenAnyValue emits the current state at once. Skip(1) drops that value, so the Idle
+			// WhenAnyValue emits the current state at once. Skip(1) drops that value, so the Ready
 			// state from before the executor starts cannot hide or close the window.
 			this.WhenAnyValue(x => x.WorkExecutorViewModel.WorkExecutor.State)
 				.Skip(1)
 				.Subscribe((state) =>
 				{
-					// The window stays hidden while the executor is Idle, and also for the whole
+					// The window stays hidden while the executor is Ready, and also for the whole
 					// run when the configuration hides the auto-optimization window.
-					IsVisible = (state != WorkExecutorState.Idle) && (!_configuration.HideAutoOptimizationWindow);
+					IsVisible = (state != WorkExecutorState.Ready) && (!_configuration.HideAutoOptimizationWindow);
 
-					if (state == WorkExecutorState.Idle && !_runtimeData.ConnectToSteam)
-						TryClose();
+					if (state == WorkExecutorState.Ready && !_runtimeData.ConnectToSteam)
+						TryCloseAsync();
 				});
 			// Any exception from starting the executor is ignored. The workload has already been
 			// queued by then.
@@ -117,31 +116,33 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
 			// If no work is pending when the view is ready, the window closes at once, unless
 			// ConnectToSteam keeps it open.
 			if (WorkExecutorViewModel.WorkExecutor.WorkToDo == 0 && !_runtimeData.ConnectToSteam)
-				TryClose();
+				TryCloseAsync();
 		}
 		/// <summary>
-		/// Closing is approved only when the executor reaches Idle. All work is cancelled, and
-		/// callback(true) is called when the state becomes Idle. If it never gets there, the
-		/// callback is never called and the window stays open.
+		/// Closing is approved only when the executor reaches Ready. All work is cancelled, and
+		/// the returned task gives true when the state becomes Ready. If it never gets there, the
+		/// task never completes and the window stays open.
 		/// </summary>
-		public override void CanClose(Action<bool> callback)
+		public override System.Threading.Tasks.Task<bool> CanCloseAsync(System.Threading.CancellationToken cancellationToken)
 		{
-			// There is no Skip here, so an executor that is already Idle approves the close
+			var callback = new System.Threading.Tasks.TaskCompletionSource<bool>();
+			// There is no Skip here, so an executor that is already Ready approves the close
 			// immediately.
 			this.WhenAnyValue(x => x.WorkExecutorViewModel.WorkExecutor.State)
 				.Subscribe((state) =>
 				{
-					if (state == WorkExecutorState.Idle)
-						callback(true);
+					if (state == WorkExecutorState.Ready)
+						callback.TrySetResult(true);
 				});
 
 			try
 			{
 				// A failure to cancel is ignored. Closing then still waits for the executor to
-				// reach Idle.
+				// reach Ready.
 				WorkExecutorViewModel.WorkExecutor.CancelAll();
 			}
 			catch { }
+			return callback.Task;
 		}
 
 		Configuration _configuration;

@@ -84,7 +84,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
 
         public void Close()
         {
-            TryClose();
+            TryCloseAsync();
         }
     }
 }

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Windows;
 using System.Windows.Threading;
+using LicenseManager = Evtanix.GameLibraryOptimizer.Gui.Models.LicenseManager;
 
 namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
 {
@@ -326,7 +327,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
         // Exit code 1 means the update process has been launched - close this window
         if((sender as Process).ExitCode == 1)
         {
-          TryClose();
+          TryCloseAsync();
         }
       };
       p.Start();
@@ -356,14 +357,15 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
       }
 
       // On .NET Framework this shell-executes the URL, opening it in the default browser.
-      Process.Start(url);
+      Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
     }
 
-    protected override void OnActivate()
+    protected override System.Threading.Tasks.Task OnActivateAsync(System.Threading.CancellationToken cancellationToken)
     {
       // Runs on every activation of this screen, not just the first.
       _drivePerformanceAnalyser.AnalyseNewDrives(false, true);
       _applicationScanner.ScanExpiredApplications(false, true);
+      return System.Threading.Tasks.Task.CompletedTask;
     }
 
     protected override void OnViewLoaded (object view)
@@ -387,19 +389,21 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
     /// Closing is allowed only once the executor reports Ready. The current state is emitted on
     /// subscription, so an idle executor closes immediately. The subscription is made before
     /// CancelAll so a transition to Ready during cancellation is not missed. If the state never
-    /// reaches Ready, the callback is never invoked and the window stays open.
+    /// reaches Ready, the returned task never completes and the window stays open.
     /// </summary>
-    public override void CanClose(Action<bool> callback)
+    public override System.Threading.Tasks.Task<bool> CanCloseAsync(System.Threading.CancellationToken cancellationToken)
     {
+      var callback = new System.Threading.Tasks.TaskCompletionSource<bool>();
       // Cancel any execution in progress before closing
       this.WhenAnyValue(x => x.WorkExecutorViewModel.WorkExecutor.State)
-          .Subscribe(state => { if(state == WorkExecutorState.Ready) { callback(true); } });
+          .Subscribe(state => { if(state == WorkExecutorState.Ready) { callback.TrySetResult(true); } });
 
       try
       {
         WorkExecutorViewModel.WorkExecutor.CancelAll();
       }
       catch {}
+      return callback.Task;
     }
   }
 }

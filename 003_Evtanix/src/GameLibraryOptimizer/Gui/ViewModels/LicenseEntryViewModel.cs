@@ -171,7 +171,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
         public void Continue()
         {
             // Closes with a true dialog result, which the caller can read as activated.
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
         private void UpdateFields()
@@ -247,12 +247,13 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
             Validity = AppUtils.GetValidity(License);
         }
 
-        protected override void OnActivate()
+        protected override System.Threading.Tasks.Task OnActivateAsync(System.Threading.CancellationToken cancellationToken)
         {
             // Each activation clears a previously typed key, which resets the validity and
             // messages. If the key is already null, the setter returns early and nothing is
             // rechecked.
             LicenseKey = null;
+            return System.Threading.Tasks.Task.CompletedTask;
         }
     }
 }

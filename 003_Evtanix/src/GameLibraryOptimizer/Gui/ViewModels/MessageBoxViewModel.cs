@@ -217,23 +217,23 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
         public void Ok()
         {
             MessageBoxResult = MessageBoxResult.OK;
-            TryClose(true);
+            TryCloseAsync(true);
         }
         public void Cancel()
         {
             MessageBoxResult = MessageBoxResult.Cancel;
             // Cancel closes with no dialog result, the same as dismissing the window.
-            TryClose(null);
+            TryCloseAsync(null);
         }
         public void Yes()
         {
             MessageBoxResult = MessageBoxResult.Yes;
-            TryClose(true);
+            TryCloseAsync(true);
         }
         public void No()
         {
             MessageBoxResult = MessageBoxResult.No;
-            TryClose(false);
+            TryCloseAsync(false);
         }
     }
 }

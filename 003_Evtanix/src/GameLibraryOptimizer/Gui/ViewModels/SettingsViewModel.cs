@@ -1,9 +1,10 @@
 using System;
 using System.Diagnostics;
 using Evtanix.GameLibraryOptimizer.Bond;
-using Evtanix.GameLibraryOptimizer.Gui.Bond;
 using Caliburn.Micro;
 using System.Reactive;
+using System.Reactive.Linq;
+using ReactiveUI;
 using Screen = Caliburn.Micro.Screen;
 
 namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
@@ -24,6 +25,19 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
             }
         }
         Configuration configuration;
+
+        /// <summary>
+        /// AutoOptimize and AutoUpdate are saved, and the daemon started with -T, once they have
+        /// been left alone for Throttle; the values loaded at start are not saved again.
+        /// </summary>
+        public SettingsViewModel(Configuration Configuration)
+        {
+            this.Configuration = Configuration;
+            this.WhenAnyValue(x => x.Configuration.AutoOptimize, x => x.Configuration.AutoUpdate, (autoOptimize, autoUpdate) => Tuple.Create(autoOptimize, autoUpdate))
+                .Skip(1)
+                .Throttle(Throttle)
+                .Subscribe(OnConfigurationChange);
+        }
 
         /// <summary>
         /// The paths are joined by plain concatenation, so both base paths must end with a

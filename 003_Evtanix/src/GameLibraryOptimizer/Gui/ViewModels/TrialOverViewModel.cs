@@ -41,7 +41,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
         {
             // On .NET Framework, Process.Start with a URL hands it to the shell, which opens the
             // default browser.
-            Process.Start(BuildEnv.BUY_URL);
+            Process.Start(new ProcessStartInfo(BuildEnv.BUY_URL) { UseShellExecute = true });
         }
         public void Activate()
         {
@@ -51,7 +51,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
             if (result == true)
             {
                 LicenseManager.SignedLicense = new SignedLicense(_licenseEntryViewModel.LicenseKey);
-                TryClose();
+                TryCloseAsync();
             }
         }
     }

@@ -37,7 +37,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
         }
         public void Buy()
         {
-            Process.Start(BuildEnv.BUY_URL);
+            Process.Start(new ProcessStartInfo(BuildEnv.BUY_URL) { UseShellExecute = true });
         }
         public void Activate()
         {
@@ -47,14 +47,14 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
             if (result == true)
             {
                 LicenseManager.SignedLicense = new SignedLicense(_licenseEntryViewModel.LicenseKey);
-                TryClose();
+                TryCloseAsync();
             }
         }
         public void Continue()
         {
             // Closes without a true result and without touching the licence, the same outcome for
             // a caller as dismissing the reminder.
-            TryClose();
+            TryCloseAsync();
         }
     }
 }

@@ -9,11 +9,11 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
 
     /// <summary>
     /// Asks for a licence choice: register a key or begin a trial. Continue stays disabled until a
-    /// choice other than None is made.
+    /// choice other than Undefined is made.
     /// </summary>
     class WelcomeViewModel : Screen
     {
-        LicenseChoice choice = LicenseChoice.None;
+        LicenseChoice choice = LicenseChoice.Undefined;
 
         public LicenseChoice Choice
         {
@@ -42,7 +42,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
             _licenseManager = LicenseManager;
         }
 
-        public bool CanContinue { get { return Choice != LicenseChoice.None; } }
+        public bool CanContinue { get { return Choice != LicenseChoice.Undefined; } }
 
         public void Continue()
         {
@@ -59,14 +59,14 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
                     if (result == true)
                     {
                         _licenseManager.SignedLicense = new SignedLicense(_licenseEntryViewModel.LicenseKey);
-                        TryClose(true);
+                        TryCloseAsync(true);
                     }
                     break;
                 case LicenseChoice.BeginTrial:
                     _licenseManager.GetTrialLicense();
-                    TryClose(true);
+                    TryCloseAsync(true);
                     break;
-                // None is normally blocked by the CanContinue guard. Any other value does nothing
+                // Undefined is normally blocked by the CanContinue guard. Any other value does nothing
                 // and leaves the screen open.
                 default:
                     break;

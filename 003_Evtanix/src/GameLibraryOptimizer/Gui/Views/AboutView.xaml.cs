@@ -40,7 +40,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Views
         private void HyperlinkRequestNavigate(object sender, RequestNavigateEventArgs e)
         {
             // The shell opens the link in the default browser.
-            Process.Start(e.Uri.ToString());
+            Process.Start(new ProcessStartInfo(e.Uri.ToString()) { UseShellExecute = true });
         }
     }
 }

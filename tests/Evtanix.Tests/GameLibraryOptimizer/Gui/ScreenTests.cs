@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using Caliburn.Micro;
+using Evtanix.CryptoLicense;
+using Evtanix.CryptoLicense.Gui.Strings;
+using Evtanix.GameLibraryOptimizer;
+using Evtanix.GameLibraryOptimizer.Gui.Models;
+using Evtanix.GameLibraryOptimizer.Gui.ViewModels;
+using Evtanix.Tests.CryptoLicense;
+using Xunit;
+
+namespace Evtanix.Tests.GameLibraryOptimizer.Gui
+{
+    /// <summary>
+    /// The licence screens, through their view models: the keys are signed by the tests' own key,
+    /// which the program does not know, so every licence here is refused.
+    /// </summary>
+    public class ScreenTests
+    {
+        /// <summary>Answers each dialog as the test says, and keeps what it was asked to show.</summary>
+        private sealed class AnsweringWindowManager : IWindowManager
+        {
+            public bool? Answer;
+            public readonly List<object> Shown = new List<object>();
+
+            public bool? ShowDialog(object rootModel, object context = null, IDictionary<string, object> settings = null)
+            {
+                Shown.Add(rootModel);
+                return Answer;
+            }
+
+            public void ShowWindow(object rootModel, object context = null, IDictionary<string, object> settings = null)
+            {
+                Shown.Add(rootModel);
+            }
+        }
+
+        private static string ForeignKey()
+        {
+            return Keys.Sign(new License { [License.KEY_TYPE] = License.VALUE_TYPE_USER, [License.KEY_FULLNAME] = "Ada" }).FormatedString;
+        }
+
+        /// <summary>
+        /// LicenseManager's constructor holds a WPF message box (Steam edition), which cannot load
+        /// here: the manager is built without it, with the verifier of the program's own key.
+        /// </summary>
+        private static LicenseManager MakeLicenseManager()
+        {
+            var manager = (LicenseManager)RuntimeHelpers.GetUninitializedObject(typeof(LicenseManager));
+            SteamFixture.Set(manager, "m_licenseVerifier", new LicenseVerifier(new PublicKey(Evtanix.GameLibraryOptimizer.Gui.Properties.Resources.PublicKey)));
+            return manager;
+        }
+
+        [Fact]
+        public void LicenceEntryRefusesALicenceSignedByAnotherKeyAndAsksAgainForAnEmptyKey()
+        {
+            var entry = new LicenseEntryViewModel();
+            var changes = new List<string>();
+            entry.PropertyChanged += (sender, e) => changes.Add(e.PropertyName);
+
+            entry.LicenseKey = ForeignKey();
+            Assert.Equal(LicenseValidity.Invalid, entry.Validity);
+            Assert.Equal(CryptoLicenseCsGui.IDS_INVALID_KEY_SHORT, entry.MessageShort);
+            Assert.Contains(BuildEnv.SUPPORT_EMAIL, entry.MessageLong);
+            Assert.True(string.IsNullOrEmpty(entry.LicenseInfo));
+            Assert.False(entry.CanContinue);
+            Assert.Contains(nameof(entry.CanContinue), changes);
+
+            entry.LicenseKey = "";
+            Assert.Equal(LicenseValidity.Undefined, entry.Validity);
+            Assert.Equal(CryptoLicenseCsGui.IDS_ENTER_KEY_SHORT, entry.MessageShort);
+            Assert.False(entry.CanContinue);
+        }
+
+        [Fact]
+        public void WelcomeScreenContinuesOnlyOnceAChoiceIsMade()
+        {
+            var welcome = new WelcomeViewModel(new AnsweringWindowManager(), new LicenseEntryViewModel(), MakeLicenseManager());
+            var changes = new List<string>();
+            welcome.PropertyChanged += (sender, e) => changes.Add(e.PropertyName);
+            Assert.False(welcome.CanContinue);
+
+            welcome.Choice = LicenseChoice.BeginTrial;
+            Assert.True(welcome.CanContinue);
+            Assert.Contains(nameof(welcome.CanContinue), changes);
+
+            welcome.Choice = LicenseChoice.Undefined;
+            Assert.False(welcome.CanContinue);
+        }
+
+        [Fact]
+        public void TrialScreensTakeTheKeyOnlyFromAnAcceptedEntryAndTheLicenceCheckStillDecides()
+        {
+            var manager = MakeLicenseManager();
+            var entry = new LicenseEntryViewModel { LicenseKey = ForeignKey() };
+            var windows = new AnsweringWindowManager { Answer = false };
+
+            new TrialOverViewModel(manager, windows, entry).Activate();
+            Assert.Same(entry, Assert.Single(windows.Shown));
+            Assert.Null(manager.SignedLicense);
+
+            windows.Answer = true;
+            new TrialReminderViewModel(manager, windows, entry).Activate();
+            Assert.Equal(new SignedLicense(entry.LicenseKey).String, manager.SignedLicense.String);
+            Assert.False(manager.IsLicensed);
+            Assert.False(manager.IsTrial);
+        }
+    }
+}
