@@ -73,8 +73,8 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
           // A license counts only if it is signed, in date, valid for this version, bound to this
           // user and not a trial.
           if (license != null &&
-              license.CheckDateValidity(DateTime.Now) == DateValidity.Valid &&
-              license.CheckVersionValidity("1.22.2") == VersionValidity.Valid &&
+              license.CheckDateValidity(DateTime.Now) == 0 &&
+              license.CheckVersionValidity("1.22.2") == 0 &&
               license.CheckBindingValidity(AppUtils.GetUserId()) &&
               license["T"] != "T")
           {
@@ -95,7 +95,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
 
     public void Ok()
     {
-      TryClose();
+      TryCloseAsync();
     }
 
     #endregion // Public methods

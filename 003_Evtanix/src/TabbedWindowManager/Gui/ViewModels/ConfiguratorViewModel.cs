@@ -9,6 +9,7 @@ using System.Threading;
 using Evtanix.TabbedWindowManager.Gui.Strings;
 using Evtanix.TabbedWindowManager.Bond;
 using System.Collections.Specialized;
+using Group = Evtanix.TabbedWindowManager.Bond.Group;
 
 namespace Evtanix.TabbedWindowManager.Gui.ViewModels
 {
@@ -230,12 +231,12 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
         public void Ok()
         {
             Apply();
-            TryClose();
+            TryCloseAsync();
         }
 
         public void Cancel()
         {
-            TryClose();
+            TryCloseAsync();
         }
         #endregion
 

@@ -79,12 +79,13 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
             NotifyOfPropertyChange(() => CanOk);
         }
 
-        protected override void OnActivate()
+        protected override System.Threading.Tasks.Task OnActivateAsync(System.Threading.CancellationToken cancellationToken)
         {
             // The caller's group is kept, and the dialog edits a clone. This lets Cancel put the
             // untouched object back and lets CanOk compare against it.
             m_savedGroup = Group;
             Group = Clone<Bond.Group>.From(m_savedGroup);
+            return System.Threading.Tasks.Task.CompletedTask;
         }
 
         #endregion
@@ -160,14 +161,14 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
 
         public void Ok()
         {
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
         public void Cancel()
         {
             // Restore the original Group
             Group = m_savedGroup;
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         #endregion

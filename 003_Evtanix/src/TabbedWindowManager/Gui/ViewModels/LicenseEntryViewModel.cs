@@ -6,9 +6,7 @@ using Caliburn.Micro;
 using Evtanix.CryptoLicense;
 using Evtanix.CryptoLicense.Gui;
 using Evtanix.CryptoLicense.Gui.Strings;
-using Evtanix.CryptoLicense.Gui.ViewModels;
 using Evtanix.TabbedWindowManager.Gui.Views;
-using Utils.CSharp;
 
 namespace Evtanix.TabbedWindowManager.Gui.ViewModels
 {
@@ -184,7 +182,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
             // Set only after Save returns, so an exception while saving leaves the exit code
             // unchanged.
             Environment.ExitCode = 1;
-            TryClose();
+            TryCloseAsync();
         }
 
         private void UpdateFields()

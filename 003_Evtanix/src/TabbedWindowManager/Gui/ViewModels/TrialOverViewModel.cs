@@ -19,7 +19,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
             // The chosen State becomes the process exit code, so whatever reads it can tell
             // Continue from BuyAndQuit.
             System.Environment.ExitCode = (int)State.Continue;
-            TryClose(null);
+            TryCloseAsync(null);
         }
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
         public void Buy()
         {
             System.Environment.ExitCode = (int)State.BuyAndQuit;
-            TryClose(null);
+            TryCloseAsync(null);
         }
     }
 }

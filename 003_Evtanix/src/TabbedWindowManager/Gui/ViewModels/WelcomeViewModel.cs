@@ -36,7 +36,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
     {
       // The chosen mode's numeric value becomes the process exit code.
       Environment.ExitCode = (int)Choice;
-      TryClose();
+      TryCloseAsync();
     }
 
     #endregion // Public methods

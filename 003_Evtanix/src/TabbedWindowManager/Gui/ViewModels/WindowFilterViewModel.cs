@@ -26,13 +26,14 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
         private readonly Regex m_processNameRegEx = new Regex(@"^(?!\s+).+\.exe$");
         private List<string> m_forbiddenNames = null;
         private bool m_isNewGroup = false;
-        protected override void OnActivate()
+        protected override System.Threading.Tasks.Task OnActivateAsync(System.Threading.CancellationToken cancellationToken)
         {
             // Runs on each activation, so the filter assigned just before ShowDialog becomes the
             // saved reference.
             m_savedWindowFilter = WindowFilter;
             // Make a copy of the window filter to be able to edit it without altering the original one.
             WindowFilter = global::Bond.Clone<WindowFilter>.From(m_savedWindowFilter);
+            return System.Threading.Tasks.Task.CompletedTask;
         }
 
         /// <summary>
@@ -179,7 +180,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
         /// </summary>
         public void Ok()
         {
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
         /// <summary>
@@ -190,7 +191,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
             // Restores the original reference, so a caller reading WindowFilter after cancelling
             // gets the untouched object, not the clone.
             WindowFilter = m_savedWindowFilter;
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         /// <summary>

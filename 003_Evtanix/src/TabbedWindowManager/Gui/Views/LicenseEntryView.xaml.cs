@@ -24,7 +24,7 @@ namespace Evtanix.TabbedWindowManager.Gui.Views
         {
             // This opens the link in the default browser, because a Hyperlink in a plain window
             // does not navigate by itself.
-            Process.Start(e.Uri.ToString());
+            Process.Start(new ProcessStartInfo(e.Uri.ToString()) { UseShellExecute = true });
         }
     }
 }
