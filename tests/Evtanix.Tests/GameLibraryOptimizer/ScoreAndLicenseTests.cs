@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.CompilerServices;
 using Evtanix.CryptoLicense;
 using Evtanix.GameLibraryOptimizer.Gui.Models;
 using Evtanix.Tests.CryptoLicense;
@@ -25,21 +24,10 @@ namespace Evtanix.Tests.GameLibraryOptimizer
             Assert.Equal(new[] { "Value" }, changes);
         }
 
-        /// <summary>
-        /// LicenseManager's constructor holds a WPF message box (Steam edition), which cannot load
-        /// here: the manager is built without it, with the verifier of the program's own key.
-        /// </summary>
-        private static LicenseManager MakeLicenseManager()
-        {
-            var manager = (LicenseManager)RuntimeHelpers.GetUninitializedObject(typeof(LicenseManager));
-            SteamFixture.Set(manager, "m_licenseVerifier", new LicenseVerifier(new PublicKey(Evtanix.GameLibraryOptimizer.Gui.Properties.Resources.PublicKey)));
-            return manager;
-        }
-
         [Fact]
         public void WithoutLicenceOrWithOneSignedByAnotherKeyTheProgramStaysUnlicensed()
         {
-            var manager = MakeLicenseManager();
+            var manager = SteamFixture.MakeLicenseManager();
             Assert.False(manager.ValidateSignedLicense());
             Assert.False(manager.IsLicensed);
 

@@ -1,4 +1,5 @@
 using System;
+using Evtanix.CryptoLicense;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -37,6 +38,17 @@ namespace Evtanix.Tests.GameLibraryOptimizer
             Set(SteamConfiguration, "StatsLogPreviousTxt", Path.Combine(SteamPath, "logs", "stats_log.previous.txt"));
             Set(SteamConfiguration, "UserDataFolder", Path.Combine(SteamPath, "userdata"));
             Directory.CreateDirectory(Path.Combine(SteamPath, "SteamApps"));
+        }
+
+        /// <summary>
+        /// LicenseManager's constructor holds a WPF message box (Steam edition), which cannot load
+        /// here: the manager is built without it, with the verifier of the program's own key.
+        /// </summary>
+        public static LicenseManager MakeLicenseManager()
+        {
+            var manager = (LicenseManager)RuntimeHelpers.GetUninitializedObject(typeof(LicenseManager));
+            Set(manager, "m_licenseVerifier", new LicenseVerifier(new PublicKey(Evtanix.GameLibraryOptimizer.Gui.Properties.Resources.PublicKey)));
+            return manager;
         }
 
         public static void Set(object target, string member, object value)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using Caliburn.Micro;
 using Evtanix.CryptoLicense;
 using Evtanix.CryptoLicense.Gui.Strings;
@@ -40,17 +39,6 @@ namespace Evtanix.Tests.GameLibraryOptimizer.Gui
             return Keys.Sign(new License { [License.KEY_TYPE] = License.VALUE_TYPE_USER, [License.KEY_FULLNAME] = "Ada" }).FormatedString;
         }
 
-        /// <summary>
-        /// LicenseManager's constructor holds a WPF message box (Steam edition), which cannot load
-        /// here: the manager is built without it, with the verifier of the program's own key.
-        /// </summary>
-        private static LicenseManager MakeLicenseManager()
-        {
-            var manager = (LicenseManager)RuntimeHelpers.GetUninitializedObject(typeof(LicenseManager));
-            SteamFixture.Set(manager, "m_licenseVerifier", new LicenseVerifier(new PublicKey(Evtanix.GameLibraryOptimizer.Gui.Properties.Resources.PublicKey)));
-            return manager;
-        }
-
         [Fact]
         public void LicenceEntryRefusesALicenceSignedByAnotherKeyAndAsksAgainForAnEmptyKey()
         {
@@ -75,7 +63,7 @@ namespace Evtanix.Tests.GameLibraryOptimizer.Gui
         [Fact]
         public void WelcomeScreenContinuesOnlyOnceAChoiceIsMade()
         {
-            var welcome = new WelcomeViewModel(new AnsweringWindowManager(), new LicenseEntryViewModel(), MakeLicenseManager());
+            var welcome = new WelcomeViewModel(new AnsweringWindowManager(), new LicenseEntryViewModel(), SteamFixture.MakeLicenseManager());
             var changes = new List<string>();
             welcome.PropertyChanged += (sender, e) => changes.Add(e.PropertyName);
             Assert.False(welcome.CanContinue);
@@ -91,7 +79,7 @@ namespace Evtanix.Tests.GameLibraryOptimizer.Gui
         [Fact]
         public void TrialScreensTakeTheKeyOnlyFromAnAcceptedEntryAndTheLicenceCheckStillDecides()
         {
-            var manager = MakeLicenseManager();
+            var manager = SteamFixture.MakeLicenseManager();
             var entry = new LicenseEntryViewModel { LicenseKey = ForeignKey() };
             var windows = new AnsweringWindowManager { Answer = false };
 
