@@ -22,7 +22,6 @@ namespace Caliburn.Micro
     public abstract class BootstrapperBase
     {
         private readonly bool _useApplication;
-        private bool _isInitialized;
 
         protected BootstrapperBase(bool useApplication = true)
         {
@@ -36,12 +35,6 @@ namespace Caliburn.Micro
 
         public void Initialize()
         {
-            if (_isInitialized)
-            {
-                return;
-            }
-            _isInitialized = true;
-
             PlatformProvider.Current = new DispatcherPlatformProvider(Dispatcher.CurrentDispatcher);
             IoC.GetInstance = GetInstance;
             IoC.GetAllInstances = GetAllInstances;
@@ -62,19 +55,11 @@ namespace Caliburn.Micro
         {
         }
 
-        protected virtual object GetInstance(Type serviceType, string key)
-        {
-            return Activator.CreateInstance(serviceType);
-        }
+        protected abstract object GetInstance(Type serviceType, string key);
 
-        protected virtual IEnumerable<object> GetAllInstances(Type serviceType)
-        {
-            return new[] { Activator.CreateInstance(serviceType) };
-        }
+        protected abstract IEnumerable<object> GetAllInstances(Type serviceType);
 
-        protected virtual void BuildUp(object instance)
-        {
-        }
+        protected abstract void BuildUp(object instance);
 
         protected virtual void OnStartup(object sender, StartupEventArgs e)
         {

@@ -29,16 +29,13 @@ namespace Caliburn.Micro
         static ConventionManager()
         {
             AddElementConvention<FrameworkElement>(UIElement.VisibilityProperty, "DataContext", "Loaded");
-            AddElementConvention<UserControl>(UIElement.VisibilityProperty, "DataContext", "Loaded");
             AddElementConvention<ContentControl>(ContentControl.ContentProperty, "DataContext", "Loaded");
             AddElementConvention<ButtonBase>(ContentControl.ContentProperty, "DataContext", "Click");
             AddElementConvention<ToggleButton>(ToggleButton.IsCheckedProperty, "IsChecked", "Click");
             AddElementConvention<TextBox>(TextBox.TextProperty, "Text", "TextChanged");
             AddElementConvention<TextBlock>(TextBlock.TextProperty, "Text", "Loaded");
             AddElementConvention<ItemsControl>(ItemsControl.ItemsSourceProperty, "DataContext", "Loaded");
-            AddElementConvention<Selector>(ItemsControl.ItemsSourceProperty, "SelectedItem", "SelectionChanged");
             AddElementConvention<RangeBase>(RangeBase.ValueProperty, "Value", "ValueChanged");
-            AddElementConvention<Image>(Image.SourceProperty, "Source", "Loaded");
         }
 
         /// <summary>
@@ -163,17 +160,6 @@ namespace Caliburn.Micro
             }
             element.SetBinding(target, binding);
 
-            if (element is Selector)
-            {
-                var last = path.LastIndexOf('.') + 1;
-                var selectedPath = path.Substring(0, last) + "Selected" + Singularize(path.Substring(last));
-                var selected = GetProperty(modelType, selectedPath);
-                if (selected != null && !BindingOperations.IsDataBound(element, Selector.SelectedItemProperty))
-                {
-                    element.SetBinding(Selector.SelectedItemProperty, CreateBinding(selectedPath, selected));
-                }
-            }
-
             if (target == ItemsControl.ItemsSourceProperty && element is ItemsControl items && items.ItemTemplate == null
                 && items.ItemTemplateSelector == null && string.IsNullOrEmpty(items.DisplayMemberPath) && !IsPlain(ItemType(property.PropertyType)))
             {
@@ -221,13 +207,6 @@ namespace Caliburn.Micro
         private static bool IsPlain(Type type)
         {
             return type.IsValueType || type == typeof(string);
-        }
-
-        private static string Singularize(string name)
-        {
-            return name.EndsWith("ies") ? name.Substring(0, name.Length - 3) + "y"
-                : name.EndsWith("s") ? name.Substring(0, name.Length - 1)
-                : name;
         }
     }
 }

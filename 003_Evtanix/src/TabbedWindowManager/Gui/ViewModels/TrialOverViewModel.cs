@@ -11,6 +11,11 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
             DisplayName = Strings.TrialOver.WindowTitle;
         }
 
+        public string AppName
+        {
+            get { return "TidyTabs"; }
+        }
+
         /// <summary>
         /// Close with the continue exit code.
         /// </summary>

@@ -8,6 +8,11 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
   {
     #region Public properties
 
+    public string AppName
+    {
+      get { return "TidyTabs"; }
+    }
+
     public FeatureMode Choice
     {
       get { return m_choice; }
