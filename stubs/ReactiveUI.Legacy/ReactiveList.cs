@@ -18,7 +18,6 @@ namespace ReactiveUI
     /// <summary>A read-only list that follows the list it was derived from.</summary>
     public interface IReactiveDerivedList<T> : IReadOnlyList<T>, INotifyCollectionChanged, INotifyPropertyChanged, IDisposable
     {
-        IObservable<NotifyCollectionChangedEventArgs> Changed { get; }
     }
 
     public class ReactiveList<T> : ObservableCollection<T>
@@ -83,10 +82,10 @@ namespace ReactiveUI
 
         private void Track(T item, bool track)
         {
-            if (!_changeTrackingEnabled || !(item is INotifyPropertyChanged notifier))
+            if (!(item is INotifyPropertyChanged notifier))
                 return;
             notifier.PropertyChanged -= OnItemPropertyChanged;
-            if (track)
+            if (track && _changeTrackingEnabled)
                 notifier.PropertyChanged += OnItemPropertyChanged;
         }
 
