@@ -7,10 +7,11 @@ namespace Evtanix.Tests.TabbedWindowManager
 {
     public class CommandLineTests
     {
-        // The bootstrapper's call: the mode set before parsing stays unless -f gives one.
+        // The bootstrapper's call: enum values in any case, and the mode set before parsing stays
+        // unless -f gives one.
         private static bool Parse(CommandLineArguments args, params string[] argv)
         {
-            return Parser.Default.ParseArguments(() => args, argv).Tag == ParserResultType.Parsed;
+            return new Parser(s => { s.CaseInsensitiveEnumValues = true; s.HelpWriter = System.Console.Error; }).ParseArguments(() => args, argv).Tag == ParserResultType.Parsed;
         }
 
         [Fact]
@@ -27,6 +28,11 @@ namespace Evtanix.Tests.TabbedWindowManager
             Assert.True(Parse(args, "--screen", "About", "-f", "TRIAL"));
             Assert.Equal(StartupScreen.About, args.StartupScreen);
             Assert.Equal(FeatureMode.TRIAL, args.FeatureMode);
+
+            args = new CommandLineArguments { FeatureMode = FeatureMode.TRIAL };
+            Assert.True(Parse(args, "-s", "configuration", "-f", "basic"));
+            Assert.Equal(StartupScreen.Configuration, args.StartupScreen);
+            Assert.Equal(FeatureMode.BASIC, args.FeatureMode);
 
             Assert.False(Parse(new CommandLineArguments(), "-g", "Editors"));
             Assert.False(Parse(new CommandLineArguments(), "-s", "Settings"));

@@ -55,7 +55,7 @@ namespace Evtanix.TabbedWindowManager.Gui
                 args.FeatureMode = File.Exists(AppUtils.GetCommonAppDataPath(false) + "TidyTabs.cle") ? FeatureMode.BASIC : FeatureMode.TRIAL;
             }
 
-            if (CommandLine.Parser.Default.ParseArguments(() => args, e.Args).Tag == CommandLine.ParserResultType.Parsed)
+            if (new CommandLine.Parser(s => { s.CaseInsensitiveEnumValues = true; s.HelpWriter = Console.Error; }).ParseArguments(() => args, e.Args).Tag == CommandLine.ParserResultType.Parsed)
             {
                 // This registers the parsed arguments so view models can have them injected.
                 _container.Instance(args);

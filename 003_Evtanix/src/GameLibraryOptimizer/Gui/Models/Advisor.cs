@@ -289,7 +289,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             foreach (var drive in _driveList)
                 _advices.Add(new Advice(_userData, String.Format("CreateSteamLibraryOnFastestDrive{0}", drive.Path.First()), String.Format("Create a Steam library on {0}", drive.Path),
                     String.Format("{0} is your fastest drive. Creating a Steam library on it would improve your gaming performance.", drive.Path),
-                    () => !drive.Performance.Score.HasValue,
+                    () => drive.Performance.MaxNormalized == 1,
                     () =>
                     {
                         // The workload is queued before Start, so it stays queued even if Start

@@ -4,6 +4,7 @@ using Evtanix.GameLibraryOptimizer.Bond;
 using Caliburn.Micro;
 using System.Reactive;
 using System.Reactive.Linq;
+using System.Threading;
 using ReactiveUI;
 using Screen = Caliburn.Micro.Screen;
 
@@ -36,6 +37,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
             this.WhenAnyValue(x => x.Configuration.AutoOptimize, x => x.Configuration.AutoUpdate, (autoOptimize, autoUpdate) => Tuple.Create(autoOptimize, autoUpdate))
                 .Skip(1)
                 .Throttle(Throttle)
+                .ObserveOn(SynchronizationContext.Current)
                 .Subscribe(OnConfigurationChange);
         }
 
