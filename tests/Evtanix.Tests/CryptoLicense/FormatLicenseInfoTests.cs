@@ -21,12 +21,16 @@ namespace Evtanix.Tests.CryptoLicense
                 [License.KEY_PHONE] = "555",
                 [License.KEY_VERSION_START] = "2",
             };
+            license.Creation = new DateTime(2024, 3, 10, 0, 0, 0, DateTimeKind.Utc);
+            license.ValidityStart = new DateTime(2025, 1, 20, 0, 0, 0, DateTimeKind.Utc);
             license.ValidityEnd = new DateTime(2030, 6, 1, 0, 0, 0, DateTimeKind.Utc);
             var verified = new LicenseVerifier(Keys.Public).Verify(Keys.Sign(license));
 
             var expected =
                 "Owner information\r\nName: Ada Lovelace\r\nOrganization: Engines Ltd\r\nE-mail: ada@example.org\r\nPhone number: 555\r\n\r\n" +
                 "License information\r\nLicense ID: 12\r\nLicense type: Computer license (3 seats)\r\n" +
+                "Creation date: " + license.Creation.ToLocalTime().ToLongDateString() + "\r\n" +
+                "Validity start: " + license.ValidityStart.ToLocalTime().ToLongDateString() + "\r\n" +
                 "Validity end: " + license.ValidityEnd.ToLocalTime().ToLongDateString() + "\r\nVersion range: [2, +∞[";
             Assert.Equal(expected, CryptoLicenseUtils.FormatLicenseInfo(verified));
         }

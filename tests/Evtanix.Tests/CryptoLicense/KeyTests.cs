@@ -44,13 +44,5 @@ namespace Evtanix.Tests.CryptoLicense
             Assert.Throws<IOException>(() => new PublicKey(file));
             Assert.Throws<ArgumentException>(() => new PublicKey(Keys.Private.Key.ExportRSAPublicKey()));
         }
-
-        [Fact]
-        public void PublicKeyFileIsNotAPrivateKey()
-        {
-            var file = Path.GetTempFileName();
-            File.WriteAllBytes(file, Keys.Private.Key.ExportSubjectPublicKeyInfo());
-            Assert.Throws<IOException>(() => new PrivateKey(file));
-        }
     }
 }

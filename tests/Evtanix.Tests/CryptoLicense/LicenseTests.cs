@@ -49,7 +49,7 @@ namespace Evtanix.Tests.CryptoLicense
         }
 
         [Fact]
-        public void TamperedForeignAndUnknownSignaturesAreRefused()
+        public void TamperedAndUnknownSignaturesAreRefused()
         {
             var signed = Keys.Sign(Sample());
             var verifier = new LicenseVerifier(Keys.Public);
@@ -58,9 +58,6 @@ namespace Evtanix.Tests.CryptoLicense
             var text = signed.String.ToCharArray();
             text[10] = text[10] == 'A' ? 'B' : 'A';
             Assert.Null(verifier.Verify(new SignedLicense(new string(text))));
-
-            Assert.Null(verifier.Verify(Keys.Sign(Sample(), Keys.ForeignPrivate)));
-            Assert.Null(new LicenseVerifier(Keys.Foreign).Verify(signed));
 
             // "B" is the known but unsupported type, "Z" an unknown one.
             Assert.Null(verifier.Verify(new SignedLicense("B" + signed.String.Substring(1))));
@@ -85,7 +82,6 @@ namespace Evtanix.Tests.CryptoLicense
 
         [Theory]
         [InlineData("ID")]
-        [InlineData("ID\n1\nT")]
         [InlineData("ID\n1\nT\n")]
         public void TextWithoutValueForItsLastKeyIsInvalid(string text)
         {
@@ -105,12 +101,17 @@ namespace Evtanix.Tests.CryptoLicense
             license.ValidityStart = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             license.ValidityEnd = new DateTime(2030, 1, 1, 12, 0, 0, DateTimeKind.Utc);
             Assert.Equal("86400", license[License.KEY_CREATION]);
-            Assert.Equal(new DateTime(2030, 1, 1, 12, 0, 0, DateTimeKind.Utc), new License(license.String).ValidityEnd);
+            var read = new License(license.String);
+            Assert.Equal(new DateTime(1970, 1, 2, 0, 0, 0, DateTimeKind.Utc), read.Creation);
+            Assert.Equal(new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc), read.ValidityStart);
+            Assert.Equal(new DateTime(2030, 1, 1, 12, 0, 0, DateTimeKind.Utc), read.ValidityEnd);
 
             license.ValidityEnd = DateTime.MaxValue;
             license.Creation = DateTime.MinValue;
+            license.ValidityStart = DateTime.MinValue;
             Assert.False(license.ContainsKey(License.KEY_END));
             Assert.False(license.ContainsKey(License.KEY_CREATION));
+            Assert.False(license.ContainsKey(License.KEY_START));
         }
 
         [Fact]

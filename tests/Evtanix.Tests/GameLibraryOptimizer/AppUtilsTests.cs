@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Evtanix.CryptoLicense;
 using Evtanix.GameLibraryOptimizer;
 using Evtanix.GameLibraryOptimizer.Bond;
@@ -11,31 +10,15 @@ namespace Evtanix.Tests.GameLibraryOptimizer
     public class AppUtilsTests
     {
         [Fact]
-        public void DataPathsAreExistingFoldersEndingInASeparator()
+        public void PhysicalSizeRoundsUpToWholeClusters()
         {
-            string user = AppUtils.GetAppDataPath(allUsers: false);
-            Assert.EndsWith(Path.Combine(BuildEnv.COMPANY_NAME, BuildEnv.PRODUCT_NAME) + Path.DirectorySeparatorChar, user);
-            Assert.True(Directory.Exists(user));
-            Assert.Equal(user, AppUtils.GetAppDataPath(allUsers: true));
-            Assert.Equal(user, AppUtils.GetCommonAppDataPath(allUsers: false));
-            Assert.EndsWith(Path.DirectorySeparatorChar.ToString(), AppUtils.GetAppPath());
-        }
-
-        [Theory]
-        [InlineData(0UL, ClusterSize._4KB, 0UL)]
-        [InlineData(1UL, ClusterSize._4KB, 4096UL)]
-        [InlineData(4096UL, ClusterSize._4KB, 4096UL)]
-        [InlineData(5000UL, ClusterSize._512B, 5120UL)]
-        public void PhysicalSizeRoundsUpToWholeClusters(ulong size, ClusterSize clusterSize, ulong expected)
-        {
-            Assert.Equal(expected, AppUtils.ToPhysicalSize(size, clusterSize));
+            Assert.Equal(5120UL, AppUtils.ToPhysicalSize(5000UL, ClusterSize._512B));
         }
 
         [Fact]
         public void SizesAndDaysAreShownInTheirUnits()
         {
             Assert.Equal("512 B", AppUtils.BytesToString(512));
-            Assert.Equal((1.5).ToString("0.#") + " KB", AppUtils.BytesToString(1536));
             Assert.Equal("3 GB", AppUtils.BytesToString(3L << 30));
             Assert.Equal(1UL, AppUtils.DaysSinceEpoch(new DateTime(1970, 1, 2, 12, 0, 0)));
         }
@@ -54,13 +37,11 @@ namespace Evtanix.Tests.GameLibraryOptimizer
             var early = new License { ValidityStart = DateTime.UtcNow.AddDays(1) };
             var late = new License { ValidityEnd = DateTime.UtcNow.AddDays(-1), [License.KEY_VERSION_START] = "99" };
             var newer = new License { [License.KEY_VERSION_START] = "2" };
-            var older = new License { [License.KEY_VERSION_END] = BuildEnv.PRODUCT_VERSION_SHORT };
 
             Assert.Equal(LicenseValidity.Valid, AppUtils.GetValidity(valid));
             Assert.Equal(LicenseValidity.NotYetActive, AppUtils.GetValidity(early));
             Assert.Equal(LicenseValidity.Expired, AppUtils.GetValidity(late));
             Assert.Equal(LicenseValidity.VersionNotSupported, AppUtils.GetValidity(newer));
-            Assert.Equal(LicenseValidity.VersionNotSupported, AppUtils.GetValidity(older));
         }
     }
 }

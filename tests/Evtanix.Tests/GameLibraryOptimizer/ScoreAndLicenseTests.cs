@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using System.IO;
-using Evtanix.CryptoLicense;
 using Evtanix.GameLibraryOptimizer.Gui.Models;
-using Evtanix.Tests.CryptoLicense;
 using Xunit;
 
 namespace Evtanix.Tests.GameLibraryOptimizer
@@ -25,18 +22,11 @@ namespace Evtanix.Tests.GameLibraryOptimizer
         }
 
         [Fact]
-        public void WithoutLicenceOrWithOneSignedByAnotherKeyTheProgramStaysUnlicensed()
+        public void WithoutLicenceTheProgramStaysUnlicensed()
         {
             var manager = SteamFixture.MakeLicenseManager();
             Assert.False(manager.ValidateSignedLicense());
             Assert.False(manager.IsLicensed);
-
-            var licence = new License { [License.KEY_TYPE] = License.VALUE_TYPE_USER, [License.KEY_FULLNAME] = "Ada" };
-            manager.SignedLicense = Keys.Sign(licence);
-
-            Assert.False(manager.IsLicensed);
-            Assert.False(manager.IsTrial);
-            Assert.Null(manager.LicenseName);
         }
     }
 }

@@ -63,6 +63,14 @@ namespace Evtanix.Tests.GameLibraryOptimizer
             throw new MissingMemberException(target.GetType().Name, member);
         }
 
+        /// <summary>Waits up to ten seconds for work that runs on other threads.</summary>
+        public static void WaitUntil(Func<bool> condition)
+        {
+            for (int i = 0; i < 200 && !condition(); i++)
+                System.Threading.Thread.Sleep(50);
+            Xunit.Assert.True(condition());
+        }
+
         public string Write(string relativePath, string text)
         {
             string path = Path.Combine(Root, relativePath);

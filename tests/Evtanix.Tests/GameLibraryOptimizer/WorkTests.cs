@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Evtanix.GameLibraryOptimizer.Bond;
 using Evtanix.GameLibraryOptimizer.Gui.Models;
 using Xunit;
@@ -11,13 +10,6 @@ namespace Evtanix.Tests.GameLibraryOptimizer
     public class WorkTests
     {
         private const string OldLayout = "\"LibraryFolders\"\n{{\n\t\"TimeNextStatsReport\"\t\t\"1\"\n{0}}}\n";
-
-        private static void WaitUntil(Func<bool> condition)
-        {
-            for (int i = 0; i < 200 && !condition(); i++)
-                Thread.Sleep(50);
-            Assert.True(condition());
-        }
 
         [Fact]
         public void ExecutorRunsABatchToTheEndPastACanceledWorkload()
@@ -80,7 +72,7 @@ namespace Evtanix.Tests.GameLibraryOptimizer
             var copy = new DeepFileCopy(Path.Combine(root, "src"), Path.Combine(root, "dst"));
 
             copy.Start();
-            WaitUntil(() => copy.State == DeepFileCopy.DeepFileCopyState.Completed);
+            SteamFixture.WaitUntil(() => copy.State == DeepFileCopy.DeepFileCopyState.Completed);
 
             Assert.Equal(5000 + bytes.Length, copy.CopiedSize);
             Assert.Equal(2, copy.CopiedFiles);
@@ -100,7 +92,7 @@ namespace Evtanix.Tests.GameLibraryOptimizer
             copy.PropertyChanged += (sender, e) => { if (e.PropertyName == nameof(DeepFileCopy.CopiedSize)) copy.Cancel(); };
 
             copy.Start();
-            WaitUntil(() => copy.State == DeepFileCopy.DeepFileCopyState.Canceled);
+            SteamFixture.WaitUntil(() => copy.State == DeepFileCopy.DeepFileCopyState.Canceled);
 
             Assert.Equal(1048576, copy.CopiedSize);
             Assert.Equal(0, copy.CopiedFiles);
@@ -126,7 +118,7 @@ namespace Evtanix.Tests.GameLibraryOptimizer
 
                 executor.QueuedWorkloads.Add(new MoveSteamApplication(alpha, games));
                 executor.Start();
-                WaitUntil(() => executor.State == WorkExecutorState.Ready);
+                SteamFixture.WaitUntil(() => executor.State == WorkExecutorState.Ready);
 
                 Assert.Equal("678", File.ReadAllText(Path.Combine(games, "SteamApps", "common", "AlphaDir", "d", "y.bin")));
                 Assert.True(File.Exists(Path.Combine(games, "SteamApps", "appmanifest_10.acf")));

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using Evtanix.CryptoLicense;
 using Evtanix.CryptoLicense.Gui.Strings;
@@ -43,12 +44,51 @@ namespace Evtanix.Tests.TabbedWindowManager
             Assert.Contains(end.ToLocalTime().ToLongDateString(), screen.MessageLong);
         }
 
+        // The user's licence file holds a licence in date that no key of the program signed.
         [Fact]
         public void AboutShowsNoLicenceWithoutAValidFile()
         {
-            var about = new AboutViewModel();
-            Assert.False(about.Licensed);
-            Assert.Null(about.LicenseInfo);
+            string file = AppUtils.GetAppDataPath(true) + "TidyTabs.cle";
+            Assert.True(Keys.Sign(new License { [License.KEY_ID] = "1", [License.KEY_TYPE] = License.VALUE_TYPE_USER }).Save(file));
+            try
+            {
+                var about = new AboutViewModel();
+                Assert.False(about.Licensed);
+                Assert.Null(about.LicenseInfo);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        // The daemon reads the exit code: the chosen mode from the welcome screen, 1 for Buy and
+        // 0 for Continue from the trial-over screen.
+        [Fact]
+        public void WelcomeAndTrialOverScreensSetTheExitCodeTheDaemonReads()
+        {
+            int exitCode = Environment.ExitCode;
+            try
+            {
+                var welcome = new WelcomeViewModel();
+                Assert.False(welcome.CanContinue);
+                foreach (var (mode, code) in new[] { (FeatureMode.BASIC, 1), (FeatureMode.TRIAL, 2) })
+                {
+                    welcome.Choice = mode;
+                    welcome.Continue();
+                    Assert.Equal(code, Environment.ExitCode);
+                }
+
+                var trialOver = new TrialOverViewModel();
+                trialOver.Buy();
+                Assert.Equal(1, Environment.ExitCode);
+                trialOver.Continue();
+                Assert.Equal(0, Environment.ExitCode);
+            }
+            finally
+            {
+                Environment.ExitCode = exitCode;
+            }
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Caliburn.Micro;
 using Evtanix.CryptoLicense;
@@ -61,37 +62,31 @@ namespace Evtanix.Tests.GameLibraryOptimizer.Gui
         }
 
         [Fact]
-        public void WelcomeScreenContinuesOnlyOnceAChoiceIsMade()
-        {
-            var welcome = new WelcomeViewModel(new AnsweringWindowManager(), new LicenseEntryViewModel(), SteamFixture.MakeLicenseManager());
-            var changes = new List<string>();
-            welcome.PropertyChanged += (sender, e) => changes.Add(e.PropertyName);
-            Assert.False(welcome.CanContinue);
-
-            welcome.Choice = LicenseChoice.BeginTrial;
-            Assert.True(welcome.CanContinue);
-            Assert.Contains(nameof(welcome.CanContinue), changes);
-
-            welcome.Choice = LicenseChoice.Undefined;
-            Assert.False(welcome.CanContinue);
-        }
-
-        [Fact]
-        public void TrialScreensTakeTheKeyOnlyFromAnAcceptedEntryAndTheLicenceCheckStillDecides()
+        public void LicenceScreensTakeTheKeyOnlyFromAnAcceptedEntryAndTheLicenceCheckStillDecides()
         {
             var manager = SteamFixture.MakeLicenseManager();
             var entry = new LicenseEntryViewModel { LicenseKey = ForeignKey() };
-            var windows = new AnsweringWindowManager { Answer = false };
+            var windows = new AnsweringWindowManager();
+            var welcome = new WelcomeViewModel(windows, entry, manager);
+            Assert.False(welcome.CanContinue);
+            welcome.Choice = LicenseChoice.Register;
+            int exitCode = Environment.ExitCode;
 
-            new TrialOverViewModel(manager, windows, entry).Activate();
-            Assert.Same(entry, Assert.Single(windows.Shown));
-            Assert.Null(manager.SignedLicense);
+            foreach (var screen in new Action[] { welcome.Continue, new TrialOverViewModel(manager, windows, entry).Activate, new TrialReminderViewModel(manager, windows, entry).Activate })
+            {
+                manager.SignedLicense = null;
+                windows.Answer = false;
+                screen();
+                Assert.Null(manager.SignedLicense);
 
-            windows.Answer = true;
-            new TrialReminderViewModel(manager, windows, entry).Activate();
-            Assert.Equal(new SignedLicense(entry.LicenseKey).String, manager.SignedLicense.String);
-            Assert.False(manager.IsLicensed);
-            Assert.False(manager.IsTrial);
+                windows.Answer = true;
+                screen();
+                Assert.Equal(new SignedLicense(entry.LicenseKey).String, manager.SignedLicense.String);
+                Assert.False(manager.IsLicensed);
+                Assert.False(manager.IsTrial);
+            }
+            Assert.Equal(6, windows.Shown.FindAll(x => x == entry).Count);
+            Environment.ExitCode = exitCode;
         }
     }
 }
