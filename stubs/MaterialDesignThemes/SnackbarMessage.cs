@@ -1,7 +1,7 @@
 // Stand-in for MaterialDesignThemes' SnackbarMessage (MaterialDesignInXamlToolkit, which no registry
 // here serves): a message with an action button at its right. A click on the button raises
 // ActionClick, the event that GameLibBooster's Caliburn convention calls the view model's method of
-// the message's name on, and runs ActionCommand when one is set. Mapped to the toolkit's XAML
+// the message's name on; ActionCommandProperty is only the property that convention names. Mapped to the toolkit's XAML
 // namespace so that xmlns:md="http://materialdesigninxaml.net/winfx/xaml/themes" finds it.
 using System.Windows;
 using System.Windows.Controls;
@@ -19,7 +19,7 @@ namespace MaterialDesignThemes.Wpf
             DependencyProperty.Register(nameof(ActionContent), typeof(object), typeof(SnackbarMessage));
 
         public static readonly DependencyProperty ActionCommandProperty =
-            DependencyProperty.Register(nameof(ActionCommand), typeof(ICommand), typeof(SnackbarMessage));
+            DependencyProperty.Register("ActionCommand", typeof(ICommand), typeof(SnackbarMessage));
 
         public static readonly RoutedEvent ActionClickEvent =
             EventManager.RegisterRoutedEvent(nameof(ActionClick), RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(SnackbarMessage));
@@ -36,12 +36,6 @@ namespace MaterialDesignThemes.Wpf
         {
             get { return GetValue(ActionContentProperty); }
             set { SetValue(ActionContentProperty, value); }
-        }
-
-        public ICommand ActionCommand
-        {
-            get { return (ICommand)GetValue(ActionCommandProperty); }
-            set { SetValue(ActionCommandProperty, value); }
         }
 
         public event RoutedEventHandler ActionClick
@@ -67,10 +61,6 @@ namespace MaterialDesignThemes.Wpf
             var message = (SnackbarMessage)((FrameworkElement)sender).TemplatedParent;
             e.Handled = true;
             message.RaiseEvent(new RoutedEventArgs(ActionClickEvent, message));
-            if (message.ActionCommand?.CanExecute(null) == true)
-            {
-                message.ActionCommand.Execute(null);
-            }
         }
     }
 }
