@@ -15,8 +15,8 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Converters {
       }
 
       public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) {
-         // This returns the parameter string, not a bool. Otherwise the source is left unchanged.
-         return value.Equals(TrueValue) ? parameter : Binding.DoNothing;
+         // The source gets the parameter as a bool. Otherwise the source is left unchanged.
+         return value.Equals(TrueValue) ? bool.Parse(parameter as string) : Binding.DoNothing;
       }
    }
 }

@@ -231,8 +231,9 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             ThrowIfDisposed();
             if (State != WorkloadState.Ready)
                 throw new ApplicationException("task already started");
-            // State becomes Started only once Work runs on the pool thread and dispatches the
-            // change, not when Start returns.
+            // Started is set here, so a second Start fails at once; Work then updates the title and
+            // the drive from the pool thread.
+            State = WorkloadState.Started;
             Task.Run(async () =>
             {
                 await Work(_cancellationToken.Token, _pauseTokenSource.Token);

@@ -159,10 +159,10 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
 
     public void Start()
     {
+      // This is checked before the resource is taken, so a second Start never takes it again.
+      if (State != WorkloadState.Ready) throw new ApplicationException("task already started");
       try
       {
-        // This is checked before the resource is taken, so a second Start never takes it again.
-        if (State != WorkloadState.Ready) throw new ApplicationException("task already started");
         // The resource is taken while State is still Ready. If this throws, _steamClientCloser
         // stays null and OnStateChanged releases nothing.
         _steamClientCloser = SharedWorkloadResources.Get<SteamClientCloser>();
@@ -177,7 +177,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
         int newIndex = GetNextIndex(lines);
         WorkDone++;
 
-        lines = AddLineAtEnd(lines, $"\t\"{newIndex}\"\t\t\"{_libraryPath}\"");
+        lines = AddLineAtEnd(lines, $"\t\"{newIndex}\"\t\t\"{_libraryPath.Replace(@"\", @"\\")}\"");
         WorkDone++;
 
         WriteFile(_filePath, lines);
@@ -219,9 +219,9 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
     {
       foreach (var line in Lines)
       {
-        // Matches only lines made of a quoted number and a quoted path with no spaces. Headers,
-        // braces and other keys are skipped.
-        var match = Regex.Match(line, "^\\s*\"([0-9]*)\"\\s*\"(\\S*)\"$", RegexOptions.IgnoreCase);
+        // Matches only lines made of a quoted number and a quoted path. Headers, braces and other
+        // keys are skipped.
+        var match = Regex.Match(line, "^\\s*\"([0-9]*)\"\\s*\"([^\"]*)\"$", RegexOptions.IgnoreCase);
         if (match.Success)
         {
           string path = match.Groups[2].Value;
@@ -239,7 +239,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
       int maxIndex = 0;
       foreach (var line in Lines)
       {
-        var match = Regex.Match(line, "^\\s*\"([0-9]*)\"\\s*\"(\\S*)\"$", RegexOptions.IgnoreCase);
+        var match = Regex.Match(line, "^\\s*\"([0-9]*)\"\\s*\"([^\"]*)\"$", RegexOptions.IgnoreCase);
         if (match.Success)
         { 
           int actualIndex = int.Parse(match.Groups[1].Value);

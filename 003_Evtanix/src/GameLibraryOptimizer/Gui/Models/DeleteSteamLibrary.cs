@@ -154,9 +154,9 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
 
     public void Start()
     {
+      if (State != WorkloadState.Ready) throw new ApplicationException("task already started");
       try
       {
-        if (State != WorkloadState.Ready) throw new ApplicationException("task already started");
         // This is checked before the client closer is taken and before Started. A library that
         // still holds applications therefore fails straight from Ready, with nothing to release.
         if (_library.Applications.Count > 0) throw new ApplicationException("the library is not empty");
@@ -216,7 +216,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
       // RemoveLine, so any entry found here is one RemoveLine can drop.
       foreach (var line in Lines)
       {
-        var match = Regex.Match(line, "^\\s*\"([0-9]*)\"\\s*\"(\\S*)\"$", RegexOptions.IgnoreCase);
+        var match = Regex.Match(line, "^\\s*\"([0-9]*)\"\\s*\"([^\"]*)\"$", RegexOptions.IgnoreCase);
         if (match.Success)
         {
           int index = int.Parse(match.Groups[1].Value);
@@ -232,7 +232,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
       List<string> lines = new List<string>();
       foreach (var line in Lines)
       {
-        var match = Regex.Match(line, "^\\s*\"([0-9]*)\"\\s*\"(\\S*)\"$", RegexOptions.IgnoreCase);
+        var match = Regex.Match(line, "^\\s*\"([0-9]*)\"\\s*\"([^\"]*)\"$", RegexOptions.IgnoreCase);
         if (match.Success)
         {
           int index = int.Parse(match.Groups[1].Value);

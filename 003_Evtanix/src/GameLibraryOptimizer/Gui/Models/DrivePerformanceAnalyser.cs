@@ -175,7 +175,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
 
         public void AnalyseNewDrives(bool IsCancelable = true, bool IsPausable = true)
         {
-            var DrivePerformances = _drivePerformances.Values.Where(x => x.Score == null).ToArray();
+            var DrivePerformances = _drivePerformances.Values.Where(x => x.Score == null && x.State == DrivePerformance.DrivePerformanceState.Valid).ToArray();
 
             if (DrivePerformances.Count() > 0)
             {

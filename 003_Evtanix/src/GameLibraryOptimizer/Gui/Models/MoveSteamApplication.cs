@@ -97,7 +97,8 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
             return P_State;
          }
          private set {
-            if(P_State == value) {
+            // A workload disposed while its copy was being canceled ignores the late change.
+            if(P_State == value || disposed) {
                return;
             }
 
@@ -258,7 +259,8 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
          if(State != WorkloadState.Started) {
             throw new System.ApplicationException("task not running");
          }
-         _deepFileCopy.Pause();
+         // The copy is gone once it reported its cancellation; the state follows it a second later.
+         _deepFileCopy?.Pause();
          State = WorkloadState.Paused;
       }
 
@@ -274,7 +276,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
          if(State != WorkloadState.Paused) {
             throw new System.ApplicationException("task not paused");
          }
-         _deepFileCopy.Resume();
+         _deepFileCopy?.Resume();
          State = WorkloadState.Started;
       }
 
@@ -344,20 +346,23 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
       /// <summary>
       /// Order matters. The manifest is first copied to a temporary name at the destination, so it
       /// survives deletion of the source manifest. The source directory is deleted before the
-      /// temporary directory takes the final name, and the final manifest is written last. Any
-      /// exception rolls back.
+      /// temporary directory takes the final name, and the final manifest is written last. An
+      /// exception before the source directory is deleted rolls back; after that, the copy is the
+      /// only complete one and stays where it is.
       /// </summary>
       private async void FinalizeCopy() {
          var tmpManifestPath = _destinationManifest + Constants.TMP_FILE_EXTENSION;
+         var sourceDeleteStarted = false;
          try {
             File.Copy(_sourceManifest, tmpManifestPath, true);
             File.Delete(_sourceManifest);
+            sourceDeleteStarted = true;
             Directory.Delete(_sourceDirectory, true);
             Directory.Move(_tmpDestinationDirectory, _destinationDirectory);
             File.Copy(tmpManifestPath, _destinationManifest, true);
             File.Delete(tmpManifestPath);
          } catch (Exception e) {
-            Rollback();
+            if (!sourceDeleteStarted) Rollback();
             ErrorMessage = e.Message;
             await Task.Delay(1000);
             State = WorkloadState.Failled;
@@ -431,11 +436,12 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
                e.Message
             );
          }
-         // All deletes share one try, so the first failure skips the deletes after it.
+         // All deletes share one try, so the first failure skips the deletes after it. A temporary
+         // directory that is already gone is skipped.
          try {
             File.Delete(tmpManifestPath);
             File.Delete(_destinationManifest);
-            Directory.Delete(_tmpDestinationDirectory, true);
+            if (Directory.Exists(_tmpDestinationDirectory)) Directory.Delete(_tmpDestinationDirectory, true);
             Directory.Delete(_destinationDirectory, true);
          } catch {
                          

@@ -159,13 +159,14 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
         public bool CanStart => state == WorkloadState.Ready;
 
         /// <summary>
-        /// Work runs on a thread-pool thread and this returns at once. State becomes Started only
-        /// when Work's first dispatcher call has run.
+        /// Work runs on a thread-pool thread and this returns at once. State becomes Started here,
+        /// so a Cancel that follows at once stops the scan through the token.
         /// </summary>
         public void Start()
         {
             if (state != WorkloadState.Ready)
                 throw new ApplicationException("task already started");
+            State = WorkloadState.Started;
             Task.Run(async () => await Work(_cancellationToken.Token, _pauseTokenSource.Token));
         }
 

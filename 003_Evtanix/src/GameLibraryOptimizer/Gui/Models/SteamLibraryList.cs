@@ -72,7 +72,8 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             if (!string.IsNullOrEmpty(_filePath))
             {
                 // A change event can fire while the store is still writing the file. An
-                // IOException is retried up to ten times, 100 ms apart.
+                // IOException is retried up to ten times, 100 ms apart; the tenth is thrown, unless
+                // the file does not exist.
                 for (int i = 0; i < 10; i++)
                 {
                     try
@@ -104,7 +105,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                         // Success ends the retry loop.
                         break;
                     }
-                    catch (IOException) when (i <= 10)
+                    catch (IOException) when (i < 9 || !File.Exists(_filePath))
                     {
                         Thread.Sleep(100);
                         continue;

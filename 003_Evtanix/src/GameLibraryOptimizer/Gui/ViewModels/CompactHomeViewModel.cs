@@ -91,7 +91,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
 
 			// WhenAnyValue emits the current state at once. Skip(1) drops that value, so the Ready
 			// state from before the executor starts cannot hide or close the window.
-			this.WhenAnyValue(x => x.WorkExecutorViewModel.WorkExecutor.State)
+			_stateSubscription = this.WhenAnyValue(x => x.WorkExecutorViewModel.WorkExecutor.State)
 				.Skip(1)
 				.Subscribe((state) =>
 				{
@@ -118,6 +118,14 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
 			if (WorkExecutorViewModel.WorkExecutor.WorkToDo == 0 && !_runtimeData.ConnectToSteam)
 				TryCloseAsync();
 		}
+		protected override System.Threading.Tasks.Task OnDeactivateAsync(bool close, System.Threading.CancellationToken cancellationToken)
+		{
+			// A closed window no longer follows the executor.
+			if (close)
+				_stateSubscription?.Dispose();
+			return base.OnDeactivateAsync(close, cancellationToken);
+		}
+
 		/// <summary>
 		/// Closing is approved only when the executor reaches Ready. All work is cancelled, and
 		/// the returned task gives true when the state becomes Ready. If it never gets there, the
@@ -129,6 +137,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
 			// There is no Skip here, so an executor that is already Ready approves the close
 			// immediately.
 			this.WhenAnyValue(x => x.WorkExecutorViewModel.WorkExecutor.State)
+				.FirstAsync(state => state == WorkExecutorState.Ready)
 				.Subscribe((state) =>
 				{
 					if (state == WorkExecutorState.Ready)
@@ -151,5 +160,6 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
 		IOptimizationPlanner _optimizationPlanner;
 		RuntimeData _runtimeData;
 		DispatcherTimer _timer;
+		IDisposable _stateSubscription;
 	}
 }

@@ -329,6 +329,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
         {
           TryCloseAsync();
         }
+        (sender as Process).Dispose();
       };
       p.Start();
     }
@@ -396,6 +397,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
       var callback = new System.Threading.Tasks.TaskCompletionSource<bool>();
       // Cancel any execution in progress before closing
       this.WhenAnyValue(x => x.WorkExecutorViewModel.WorkExecutor.State)
+          .FirstAsync(state => state == WorkExecutorState.Ready)
           .Subscribe(state => { if(state == WorkExecutorState.Ready) { callback.TrySetResult(true); } });
 
       try

@@ -91,6 +91,13 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
             TryClose();
         }
 
+        protected override void OnDeactivate(bool close)
+        {
+            // A closed about box lets another one open.
+            if (close)
+                m_mutex.ReleaseMutex();
+        }
+
         //-------------------------------------------------------------------
 
         #region Fields

@@ -98,6 +98,14 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
       TryCloseAsync();
     }
 
+    protected override System.Threading.Tasks.Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
+    {
+      // A closed dialog lets another one open.
+      if (close)
+        m_mutex.ReleaseMutex();
+      return base.OnDeactivateAsync(close, cancellationToken);
+    }
+
     #endregion // Public methods
 
     #region Fields

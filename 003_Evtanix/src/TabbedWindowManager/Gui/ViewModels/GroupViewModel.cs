@@ -192,13 +192,21 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
             }
 
             m_windowHandle = windowHandle;
+            // No window, or one whose frame can't be read, leaves the group as it is.
+            if (m_windowHandle == IntPtr.Zero)
+            {
+                return;
+            }
             Group.WindowState = PInvoke.User32.IsZoomed(m_windowHandle) ? Bond.WindowState.Maximized : Bond.WindowState.Normal;
 
             PInvoke.User32.RECT rect = new PInvoke.User32.RECT();
             // The extended frame bounds give the visible frame rather than the raw window
             // rectangle.
-            PInvoke.Dwmapi.DwmGetWindowAttribute(m_windowHandle, PInvoke.Dwmapi.DWMWINDOWATTRIBUTE.ExtendedFrameBounds, out rect,
-                Marshal.SizeOf(typeof(PInvoke.User32.RECT)));
+            if (PInvoke.Dwmapi.DwmGetWindowAttribute(m_windowHandle, PInvoke.Dwmapi.DWMWINDOWATTRIBUTE.ExtendedFrameBounds, out rect,
+                Marshal.SizeOf(typeof(PInvoke.User32.RECT))) != 0)
+            {
+                return;
+            }
             // The group stores workspace coordinates, not screen coordinates.
             rect = PInvoke.Native.ScreenToWorkspace(rect);
             Group.X = rect.X;

@@ -22,6 +22,8 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
         {
             _windowManager = WindowManager;
             _windowFilterViewModel = WindowFilterViewModel;
+            // The list loaded with the settings refreshes the view and the guards too.
+            OnWindowFiltersChanged(null, WindowFilters);
         }
 
         ~WindowFilterListViewModel()

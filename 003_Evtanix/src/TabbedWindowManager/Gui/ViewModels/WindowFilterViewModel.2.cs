@@ -75,6 +75,15 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
 
         //-------------------------------------------------
 
+        protected override void OnDeactivate(bool close)
+        {
+            // The caller keeps the rule: the closed dialog stops following it.
+            if (close && _windowFilter != null)
+                (_windowFilter as INotifyPropertyChanged).PropertyChanged -= OnWindowFilterChangedEventHandler;
+        }
+
+        //-------------------------------------------------
+
         public WindowFilter WindowFilter
         {
             get

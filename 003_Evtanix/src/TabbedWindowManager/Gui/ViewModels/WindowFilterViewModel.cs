@@ -36,6 +36,14 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
             return System.Threading.Tasks.Task.CompletedTask;
         }
 
+        protected override System.Threading.Tasks.Task OnDeactivateAsync(bool close, System.Threading.CancellationToken cancellationToken)
+        {
+            // The caller keeps the rule: the closed dialog stops following it.
+            if (close && _windowFilter != null)
+                (_windowFilter as INotifyPropertyChanged).PropertyChanged -= OnWindowFilterChangedEventHandler;
+            return base.OnDeactivateAsync(close, cancellationToken);
+        }
+
         /// <summary>
         /// Gets or sets the forbidden names to avoid duplicates.
         /// </summary>
