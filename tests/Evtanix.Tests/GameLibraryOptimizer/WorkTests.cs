@@ -41,21 +41,27 @@ namespace Evtanix.Tests.GameLibraryOptimizer
         {
             using (var steam = new SteamFixture())
             {
-                string[] libraries = new[] { "L1", "L2" }.Select(x => Path.Combine(steam.Root, x)).ToArray();
+                string[] libraries = new[] { "L1", "My Games" }.Select(x => Path.Combine(steam.Root, x)).ToArray();
                 foreach (var library in libraries)
                     Directory.CreateDirectory(Path.Combine(library, "SteamApps"));
                 string vdf = steam.Write("Steam/SteamApps/libraryfolders.vdf", string.Format(OldLayout, $"\t\"1\"\t\t\"{libraries[0]}\"\n\t\"2\"\t\t\"{libraries[1]}\"\n"));
                 var libraryList = steam.MakeLibraryList(steam.MakeDriveList(SteamFixture.MakeDrive(Path.GetPathRoot(steam.Root))), steam.MakeApplicationList());
                 libraryList.RealTime = false;
                 var executor = new WorkExecutor();
+                var listedAgain = new CreateSteamLibrary(steam.SteamConfiguration, libraries[1]);
+                executor.QueuedWorkloads.Add(listedAgain);
+                executor.Start();
+                Assert.Equal(WorkloadState.Failled, listedAgain.State);
 
-                executor.QueuedWorkloads.Add(new CreateSteamLibrary(steam.SteamConfiguration, Path.Combine(steam.Root, "L3")));
-                executor.QueuedWorkloads.Add(new DeleteSteamLibrary(steam.SteamConfiguration, libraryList.Single(x => x.Path == libraries[0])));
+                // A path with a space is one entry; the backslash of a Windows path is escaped in the file.
+                string created = Path.Combine(steam.Root, @"Games\L3");
+                executor.QueuedWorkloads.Add(new CreateSteamLibrary(steam.SteamConfiguration, created));
+                executor.QueuedWorkloads.Add(new DeleteSteamLibrary(steam.SteamConfiguration, libraryList.Single(x => x.Path == libraries[1])));
                 executor.Start();
 
-                Assert.Equal(string.Format(OldLayout, $"\t\"1\"\t\t\"{libraries[1]}\"\n\t\"2\"\t\t\"{steam.Root}/L3\"\n"), File.ReadAllText(vdf));
-                Assert.False(Directory.Exists(libraries[0]));
-                Assert.True(Directory.Exists(Path.Combine(steam.Root, "L3")));
+                Assert.Equal(string.Format(OldLayout, $"\t\"1\"\t\t\"{libraries[0]}\"\n\t\"2\"\t\t\"{steam.Root}/Games\\\\L3\"\n"), File.ReadAllText(vdf));
+                Assert.False(Directory.Exists(libraries[1]));
+                Assert.True(Directory.Exists(created));
                 Assert.Equal(WorkExecutorState.Ready, executor.State);
             }
         }
@@ -109,10 +115,14 @@ namespace Evtanix.Tests.GameLibraryOptimizer
                 steam.WriteManifest("Steam", 10, "Alpha", "AlphaDir");
                 steam.Write("Steam/SteamApps/common/AlphaDir/x.bin", "12345");
                 steam.Write("Steam/SteamApps/common/AlphaDir/d/y.bin", "678");
+                steam.WriteManifest("Steam", 20, "Beta", "BetaDir");
+                steam.Write("Steam/SteamApps/common/BetaDir/z.bin", "9");
+                steam.WriteManifest("Steam", 30, "Gamma", "GammaDir");
+                steam.Write("Steam/SteamApps/common/GammaDir/big.bin", new string('x', 3 * 1048576));
                 Directory.CreateDirectory(Path.Combine(games, "SteamApps"));
                 var applications = steam.MakeApplicationList();
                 steam.MakeLibraryList(steam.MakeDriveList(SteamFixture.MakeDrive(Path.GetPathRoot(steam.Root))), applications);
-                var alpha = applications.Single();
+                var alpha = applications.Single(x => x.Name == "Alpha");
                 alpha.PersistedData.LogicalSize = 8;
                 var executor = new WorkExecutor();
 
@@ -127,6 +137,28 @@ namespace Evtanix.Tests.GameLibraryOptimizer
                 Assert.Equal(2U, alpha.PersistedData.NbFiles);
                 Assert.Equal(8192UL, alpha.PersistedData.PhysicalSize[ClusterSize._4KB]);
                 Assert.NotNull(alpha.PersistedData.LastScan);
+
+                // A folder of the same name left in the destination fails the move after the
+                // source is deleted: the copy is then the only one and stays.
+                Directory.CreateDirectory(Path.Combine(games, "SteamApps", "common", "BetaDir", "old"));
+                var beta = new MoveSteamApplication(applications.Single(x => x.Name == "Beta"), games);
+                executor.QueuedWorkloads.Add(beta);
+                executor.Start();
+                SteamFixture.WaitUntil(() => executor.State == WorkExecutorState.Ready);
+
+                Assert.Equal(WorkloadState.Failled, beta.State);
+                Assert.Equal("9", File.ReadAllText(Path.Combine(games, "SteamApps", "common", "BetaDir" + global::Evtanix.GameLibraryOptimizer.Constants.TMP_FILE_EXTENSION, "z.bin")));
+
+                // A move disposed while it copies drops its partial copy, keeps the source, and its
+                // cancellation a second later does not throw.
+                var gamma = new MoveSteamApplication(applications.Single(x => x.Name == "Gamma"), games);
+                gamma.PropertyChanged += (sender, e) => { if (e.PropertyName == nameof(MoveSteamApplication.WorkDone)) gamma.Dispose(); };
+                gamma.SharedWorkloadResources = new WorkExecutor();
+                gamma.Start();
+                string partialCopy = Path.Combine(games, "SteamApps", "common", "GammaDir" + global::Evtanix.GameLibraryOptimizer.Constants.TMP_FILE_EXTENSION);
+                System.Threading.Thread.Sleep(1500);
+                Assert.False(Directory.Exists(partialCopy));
+                Assert.True(File.Exists(Path.Combine(steam.SteamPath, "SteamApps", "common", "GammaDir", "big.bin")));
             }
         }
     }
