@@ -8,7 +8,7 @@ namespace Evtanix.GameLibraryOptimizer.Bond {
     [Schema]
     public class DriveSnapshot {
 
-        private static Logger AnotarLogger = LogManager.GetCurrentClassLogger();
+        private static Logger Logger = LogManager.GetCurrentClassLogger();
 
         [global::Bond.Type(typeof(global::Bond.Tag.wstring))]
         [Id(0)]
@@ -30,19 +30,19 @@ namespace Evtanix.GameLibraryOptimizer.Bond {
                 return true;
 
             if (Other == null) {
-                AnotarLogger.Trace("DriveSnapshot.NearlyEquals() returned false: Other == null, Path='{0}'", Path);
+                Logger.Trace("DriveSnapshot.NearlyEquals() returned false: Other == null, Path='{0}'", Path);
                 return false;
             }
 
             if (Path != Other.Path) {
-                AnotarLogger.Trace("DriveSnapshot.NearlyEquals() returned false: Path != Other.Path, Path='{0}'", Path);
+                Logger.Trace("DriveSnapshot.NearlyEquals() returned false: Path != Other.Path, Path='{0}'", Path);
                 return false;
             }
 
             var Delta = Math.Max(ReservedForLibraries, Other.ReservedForLibraries)
                       - Math.Min(ReservedForLibraries, Other.ReservedForLibraries);
             if (Delta > 0.05 * ReservedForLibraries) { ;
-                AnotarLogger.Trace("DriveSnapshot.NearlyEquals() returned false: ReservedForLibraries != Other.ReservedForLibraries, Path='{0}', delta={1}", Path, Delta);
+                Logger.Trace("DriveSnapshot.NearlyEquals() returned false: ReservedForLibraries != Other.ReservedForLibraries, Path='{0}', delta={1}", Path, Delta);
                 return false;
             }
 

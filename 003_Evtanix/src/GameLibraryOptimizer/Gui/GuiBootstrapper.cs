@@ -24,7 +24,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui
     // The entry point for WPF code. It is responsible for initializing the Caliburn framework and the internal services.
     internal class GuiBootstrapper : BootstrapperBase
     {
-        private static Logger AnotarLogger = NLog.LogManager.GetLogger(typeof(GuiBootstrapper).FullName);
+        private static Logger Logger = NLog.LogManager.GetLogger(typeof(GuiBootstrapper).FullName);
 
         private CommandLineArguments _arguments = new CommandLineArguments();
         private Mutex _mutex;
@@ -87,24 +87,24 @@ namespace Evtanix.GameLibraryOptimizer.Gui
                 // The log level must be configured before the first log call, otherwise early
                 // messages use NLog's prior configuration.
                 SetLogLevel(_arguments.LogLevel);
-                AnotarLogger.Info($"application started: commandLine='{Environment.CommandLine}', appVersion={BuildEnv.PRODUCT_VERSION_SHORT}, os='{Environment.OSVersion}', debugLevel={LogLevel.FromOrdinal(_arguments.LogLevel)}, automatic={_arguments.Automatic}, syncWithDaemon={_arguments.SyncWithDaemon}");
+                Logger.Info($"application started: commandLine='{Environment.CommandLine}', appVersion={BuildEnv.PRODUCT_VERSION_SHORT}, os='{Environment.OSVersion}', debugLevel={LogLevel.FromOrdinal(_arguments.LogLevel)}, automatic={_arguments.Automatic}, syncWithDaemon={_arguments.SyncWithDaemon}");
 
                 // Load user data
                 UserData userData = BondUtils.LoadOrCreate<UserData>(AppUtils.GetAppDataPath(false) + BuildEnv.USER_DATA_FILE_NAME);
                 // Registered as an instance so every consumer shares this object; OnExit saves
                 // this same instance.
                 _container.Instance(userData);
-                AnotarLogger.Debug($"user data loaded:\n{JsonConvert.SerializeObject(userData, Formatting.Indented)}");
+                Logger.Debug($"user data loaded:\n{JsonConvert.SerializeObject(userData, Formatting.Indented)}");
 
                 // Load configuration
                 Configuration configuration = BondUtils.LoadOrCreate<Configuration>(AppUtils.GetAppDataPath(false) + BuildEnv.CONFIGURATION_FILE_NAME);
                 _container.Instance(configuration);
-                AnotarLogger.Debug($"configuration loaded:\n{JsonConvert.SerializeObject(configuration, Formatting.Indented)}");
+                Logger.Debug($"configuration loaded:\n{JsonConvert.SerializeObject(configuration, Formatting.Indented)}");
 
                 // Steam configuration is built fresh on each start rather than loaded from a file.
                 SteamConfiguration steamConfiguration = new SteamConfiguration();
                 _container.Instance(steamConfiguration);
-                AnotarLogger.Debug($"steam configuration loaded:\n{JsonConvert.SerializeObject(steamConfiguration, Formatting.Indented)}");
+                Logger.Debug($"steam configuration loaded:\n{JsonConvert.SerializeObject(steamConfiguration, Formatting.Indented)}");
 
                 // Register models
                 _container.Singleton<RuntimeData, RuntimeData>();
@@ -147,7 +147,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui
             catch (Exception x)
             {
                 // Any failure while loading data or registering services ends the application.
-                AnotarLogger.FatalException("application failed to initialize:", x);
+                Logger.FatalException("application failed to initialize:", x);
                 Application.Current.Shutdown();
             }
         }
@@ -188,9 +188,9 @@ namespace Evtanix.GameLibraryOptimizer.Gui
             };
             // The process list is only built when debug logging is on, since enumerating processes
             // costs time.
-            if (AnotarLogger.IsDebugEnabled)
+            if (Logger.IsDebugEnabled)
             {
-                AnotarLogger.DebugException(processLister(), null);
+                Logger.DebugException(processLister(), null);
             }
 
 
@@ -276,7 +276,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui
 
             if (licenseManager.IsLicensed)
             {
-                AnotarLogger.Debug($"valid license found:\n{licenseManager.LicenseInfo}");
+                Logger.Debug($"valid license found:\n{licenseManager.LicenseInfo}");
 
                 // Display the main window (open library only when we are not in Automatic mode)
                 if (_arguments.Automatic)
@@ -289,7 +289,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui
 
                     if (runningApplications.Count > 0)
                     {
-                        AnotarLogger.Info("one or more games are currently running");
+                        Logger.Info("one or more games are currently running");
                         // Shutdown does not return early, so clearing this flag is what stops the
                         // Steam launcher call further down from running.
                         runtimeData.ConnectToSteam = false;
@@ -312,7 +312,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui
             }
             else
             {
-                AnotarLogger.Error("no license found");
+                Logger.Error("no license found");
                 Application.Shutdown();
             }
         }
@@ -354,7 +354,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui
             // Start the daemon to make sure it is running all the time
             System.Diagnostics.Process.Start(AppUtils.GetAppPath() + BuildEnv.DAEMON_FILE_NAME, $"-T");
 
-            AnotarLogger.Info("application exited");
+            Logger.Info("application exited");
             _mutex?.Dispose();
             base.OnExit(sender, e);
         }
@@ -383,7 +383,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui
 
             if (createdNew == false)
             {
-                AnotarLogger.Debug("daemon exited");
+                Logger.Debug("daemon exited");
                 // This runs off the UI thread, so closing the window must go through the
                 // dispatcher; Background priority lets queued UI work finish first.
                 Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => {
@@ -397,7 +397,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui
         {
             // The dialog shows the full exception text unwrapped and selectable so it can be
             // copied.
-            AnotarLogger.FatalException("application crashed:", e.Exception);
+            Logger.FatalException("application crashed:", e.Exception);
 
             MessageBoxViewModel dlgViewModel = new MessageBoxViewModel($"An unhandled exception occured:\n\n{e.Exception.ToString()}", "Fatal error", MessageBoxButton.OK, MessageBoxImage.Error);
             dlgViewModel.Width = 600;

@@ -16,7 +16,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
     /// </summary>
     internal class AnalyseDrivePerformance : IWorkload, INotifyPropertyChanged, IDisposable
     {
-        private static NLog.Logger AnotarLogger = NLog.LogManager.GetLogger("Evtanix.GameLibraryOptimizer.Gui.Models.AnalyseDrivePerformance");
+        private static NLog.Logger Logger = NLog.LogManager.GetLogger("Evtanix.GameLibraryOptimizer.Gui.Models.AnalyseDrivePerformance");
         /// <summary>
         /// NB_ITERATIONS × BUFFER_SIZE = 1024 × 1 MiB = 1 GiB, the default _workQuantity. Change
         /// them together, or WorkDone will not end at WorkQuantity.
@@ -425,20 +425,20 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             {
                 case WorkloadState.Failled:
                     {
-                        AnotarLogger.Error("analyse drive performance: status={0}, drive='{1}', error='{2}'",
+                        Logger.Error("analyse drive performance: status={0}, drive='{1}', error='{2}'",
                             State, _drivePerformance.DrivePath, ErrorMessage);
                         break;
                     }
                 case WorkloadState.Completed:
                     {
-                        AnotarLogger.Info("analyse drive performance: status={0}, drive='{1}', score={2}",
+                        Logger.Info("analyse drive performance: status={0}, drive='{1}', score={2}",
                             State, _drivePerformance.DrivePath, _drivePerformance.Score);
                         break;
                     }
                 default:
                     if (!((WorkloadState)before == WorkloadState.Ready && State == WorkloadState.Canceled))
                     {
-                        AnotarLogger.Info("analyse drive performance: status={0}, drive='{1}'",
+                        Logger.Info("analyse drive performance: status={0}, drive='{1}'",
                             State, _drivePerformance.DrivePath);
                     }
                     break;

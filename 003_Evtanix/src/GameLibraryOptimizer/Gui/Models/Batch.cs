@@ -11,7 +11,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
     /// </summary>
     internal class Batch : IWorkload, INotifyPropertyChanged, ISharedWorkloadResourceConsumer
     {
-        private static NLog.Logger AnotarLogger = NLog.LogManager.GetLogger("Evtanix.GameLibraryOptimizer.Gui.Models.Batch");
+        private static NLog.Logger Logger = NLog.LogManager.GetLogger("Evtanix.GameLibraryOptimizer.Gui.Models.Batch");
         #region Implementation of INotifyPropertyChanged
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -342,7 +342,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             {
                 case WorkloadState.Failled:
                     {
-                        AnotarLogger.Error("batch: status={0}, title='{1}', error='{2}'",
+                        Logger.Error("batch: status={0}, title='{1}', error='{2}'",
                             State, _title, this.ErrorMessage);
                         break;
                     }
@@ -350,7 +350,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                     // Ready→Canceled, a batch cancelled before starting, is not logged.
                     if (!((WorkloadState)before == WorkloadState.Ready && State == WorkloadState.Canceled))
                     {
-                        AnotarLogger.Info("batch: status={0}, title='{1}'",
+                        Logger.Info("batch: status={0}, title='{1}'",
                             State, _title);
                     }
                     break;

@@ -14,7 +14,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
   /// </summary>
   class CreateSteamLibrary : IWorkload, INotifyPropertyChanged, ISharedWorkloadResourceConsumer
   {
-    private static Logger AnotarLogger = LogManager.GetCurrentClassLogger();
+    private static Logger Logger = LogManager.GetCurrentClassLogger();
 
     private string _filePath;
     private string _libraryPath;
@@ -286,11 +286,11 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
       // except Ready to Canceled, which is a task dropped before it ran.
       if (State == WorkloadState.Failled)
       {
-        AnotarLogger.Error($"create library: status={State}, type=steam, path='{this._libraryPath}', error='{ErrorMessage}'");
+        Logger.Error($"create library: status={State}, type=steam, path='{this._libraryPath}', error='{ErrorMessage}'");
       }
       else if (!((WorkloadState)before == WorkloadState.Ready && State == WorkloadState.Canceled))
       {
-        AnotarLogger.Info($"create library: status={State}, type=steam, path='{this._libraryPath}'");
+        Logger.Info($"create library: status={State}, type=steam, path='{this._libraryPath}'");
       }
       // Released only once the task has finished, and only if Start acquired it.
       if (State.IsFinished() && _steamClientCloser != null)

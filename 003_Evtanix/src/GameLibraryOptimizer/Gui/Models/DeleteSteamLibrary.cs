@@ -14,7 +14,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
   /// </summary>
   class DeleteSteamLibrary : IWorkload, INotifyPropertyChanged, ISharedWorkloadResourceConsumer
   {
-    private static Logger AnotarLogger = LogManager.GetCurrentClassLogger();
+    private static Logger Logger = LogManager.GetCurrentClassLogger();
 
     private string _filePath;
     private SteamLibrary _library;
@@ -277,11 +277,11 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
       // except Ready to Canceled, which is a task dropped before it ran.
       if (State == WorkloadState.Failled)
       {
-        AnotarLogger.Error($"delete library: status={State}, type=steam, path='{this._library.Path}', error='{ErrorMessage}'");
+        Logger.Error($"delete library: status={State}, type=steam, path='{this._library.Path}', error='{ErrorMessage}'");
       }
       else if (!((WorkloadState)before == WorkloadState.Ready && State == WorkloadState.Canceled))
       {
-        AnotarLogger.Info($"delete library: status={State}, type=steam, path='{this._library.Path}'");
+        Logger.Info($"delete library: status={State}, type=steam, path='{this._library.Path}'");
       }
       // Released only once the task has finished, and only if Start acquired it.
       if (State.IsFinished() && _steamClientCloser != null)

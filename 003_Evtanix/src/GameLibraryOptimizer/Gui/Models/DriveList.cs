@@ -12,7 +12,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
     /// </summary>
     class DriveList : ReactiveList<Drive>
     {
-        private static NLog.Logger AnotarLogger = NLog.LogManager.GetLogger(typeof(DriveList).FullName);
+        private static NLog.Logger Logger = NLog.LogManager.GetLogger(typeof(DriveList).FullName);
 
         private Configuration _configuration;
         private DrivePerformanceAnalyser _drivePerformanceList;
@@ -54,7 +54,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
 
                 Add(Drive);
 
-                AnotarLogger.Debug("drive registered: path='{0}', name='{1}', size={2}, used={3}, available={4}",
+                Logger.Debug("drive registered: path='{0}', name='{1}', size={2}, used={3}, available={4}",
                     DriveInfo.Name,
                     Drive.Name,
                     Drive.Size,
@@ -65,7 +65,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             {
                 // A drive whose construction throws, for example on an unsupported cluster size,
                 // is logged and left out of the list. The method then returns null.
-                AnotarLogger.Warn("failed to register drive: path='{0}', error='{1}'", DriveInfo.Name, ex.Message);
+                Logger.Warn("failed to register drive: path='{0}', error='{1}'", DriveInfo.Name, ex.Message);
                 Drive = null;
             }
 

@@ -18,7 +18,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
     class DrivePerformanceAnalyser
         : INotifyPropertyChanged
     {
-        private static NLog.Logger AnotarLogger = NLog.LogManager.GetLogger(typeof(DrivePerformanceAnalyser).FullName);
+        private static NLog.Logger Logger = NLog.LogManager.GetLogger(typeof(DrivePerformanceAnalyser).FullName);
 
         private Dictionary<string, DrivePerformance> _drivePerformances = new Dictionary<string, DrivePerformance>();
         private UserData _userData = null;
@@ -52,7 +52,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             UpdateCanUpdateAll();
             UpdateCanAnalyseNewDrives();
 
-            AnotarLogger.Debug("drive performance: path='{0}', score={1}", DrivePath, _drivePerformances[DrivePath].Score);
+            Logger.Debug("drive performance: path='{0}', score={1}", DrivePath, _drivePerformances[DrivePath].Score);
 
             return _drivePerformances[DrivePath];
         }
@@ -71,11 +71,11 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                     {
                         Directory.Delete(TemporaryDirectoryPath, true);
 
-                        AnotarLogger.Info("temporary directory '{0}' deleted", TemporaryDirectoryPath);
+                        Logger.Info("temporary directory '{0}' deleted", TemporaryDirectoryPath);
                     }
                     catch (Exception ex)
                     {
-                        AnotarLogger.Warn("failed to delete temporary directory '{0}': error='{1}'", TemporaryDirectoryPath, ex.Message);
+                        Logger.Warn("failed to delete temporary directory '{0}': error='{1}'", TemporaryDirectoryPath, ex.Message);
                     }
                 }
             }

@@ -14,7 +14,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
    /// completed.
    /// </summary>
    internal class MoveSteamApplication : IWorkload, INotifyPropertyChanged, ISharedWorkloadResourceConsumer, IDisposable {
-      private static readonly NLog.Logger AnotarLogger = NLog.LogManager.GetCurrentClassLogger();
+      private static readonly NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();
 
       private PropertyChangedEventHandler PropertyChangedEvent;
       public event PropertyChangedEventHandler PropertyChanged {
@@ -381,7 +381,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
          State = WorkloadState.Completed;
          // A size mismatch is only logged; the move still counts as completed.
          if (WorkDone != WorkQuantity) {
-            AnotarLogger.Warn(
+            Logger.Warn(
                "the moved size is different from the known size of the application: type=steam, id={0}, name='{1}', movedSize={2}, knownSize={3}, delta={4}",
                _applicationId,
                _applicationName,
@@ -429,7 +429,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
             } catch {
 
             }
-            AnotarLogger.Error(
+            Logger.Error(
                "rollback failed, the application has been deleted: type=steam, id={0}, name='{1}', error='{2}'",
                _applicationId,
                _applicationName,
@@ -456,7 +456,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
 
       private void OnStateChanged(object before, object after) {
          if (State == WorkloadState.Failled) {
-            AnotarLogger.Error(
+            Logger.Error(
                "move application: status={0}, type=steam, id={1}, name='{2}', source='{3}', destination='{4}', error='{5}'",
                State,
                _applicationId,
@@ -467,7 +467,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
             );
          } else if((WorkloadState)before != WorkloadState.Ready || State != WorkloadState.Canceled) {
             //don't log return to ready/cancel transition to avoid log spam 
-            AnotarLogger.Info(
+            Logger.Info(
                "move application: status={0}, type=steam, id={1}, name='{2}', source='{3}', destination='{4}'", 
                State, 
                _applicationId, 

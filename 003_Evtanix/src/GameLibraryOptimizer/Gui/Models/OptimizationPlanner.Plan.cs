@@ -126,7 +126,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
          _plannedWorkloads = planned;
          if (!planned.Values.SequenceEqual(Workloads)) {
             Workloads = planned.Values.ToList();
-            AnotarLogger.Debug("optimization plan updated: moves={0}", Workloads.Count);
+            Logger.Debug("optimization plan updated: moves={0}", Workloads.Count);
          }
          if (_optimizationWorkload == null) {
             _inputDriveSnapshots = _optimizationSnapshotCreator.CreateDriveSnapshot();

@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace Evtanix.GameLibraryOptimizer.Gui.Models {
    internal partial class OptimizationPlanner : IOptimizationPlanner, INotifyPropertyChanged {
-      private static readonly NLog.Logger AnotarLogger = NLog.LogManager.GetCurrentClassLogger();
+      private static readonly NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();
 
       private DriveList _driveList;
       private SteamLibraryList _libraryList;
@@ -66,7 +66,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
          _realTime = false;
          _optimizationWorkload = Sender ?? throw new ApplicationException("wrong sender");
          _settingsSnapshot = CreateSettingsSnapshot();
-         AnotarLogger.Debug("librarie optimization started");
+         Logger.Debug("librarie optimization started");
       }
 
       public void OnOptimizationStepCompleted(OptimizeApplications Sender) {
@@ -76,7 +76,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
          }
          var newSettingsSnapshot = CreateSettingsSnapshot();
          if (!_settingsSnapshot.Equals(newSettingsSnapshot)) {
-            AnotarLogger.Debug("settings changed, optimization plan need to be updated");
+            Logger.Debug("settings changed, optimization plan need to be updated");
             Refresh();
             // The snapshot is replaced after Refresh, so the next step compares against the
             // settings the plan was rebuilt from.
@@ -92,14 +92,14 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
          if (Workloads.Count > 0) {
             _optimizationSnapshotCreator.UpdateSnapshot(_inputDriveSnapshots);
          } else {
-            AnotarLogger.Debug("nothing to optimize");
+            Logger.Debug("nothing to optimize");
          }
          // The workload is cleared and real-time mode restored before Refresh, so the refresh sees
          // an idle planner.
          _optimizationWorkload = null;
          _realTime = true;
          Refresh();
-         AnotarLogger.Debug("librarie optimization completed");
+         Logger.Debug("librarie optimization completed");
       }
 
       public void OnOptimizationAborted(OptimizeApplications Sender) {
@@ -109,7 +109,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
          _optimizationWorkload = null;
          _realTime = true;
          Refresh();
-         AnotarLogger.Debug("librarie optimization aborted");
+         Logger.Debug("librarie optimization aborted");
       }
 
       /// <summary>

@@ -13,7 +13,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
         /// Compares the current drive state with the output that was recorded after the last
         /// optimization.
         /// </summary>
-        private static Logger AnotarLogger = LogManager.GetLogger(typeof(OptimizationSnapshotCreator).FullName);
+        private static Logger Logger = LogManager.GetLogger(typeof(OptimizationSnapshotCreator).FullName);
 
         UserData _userData;
         DriveList _driveList;
@@ -61,7 +61,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                 OutputDriveSnapshots = new LinkedList<DriveSnapshot>(CreateDriveSnapshot()),
             };
 
-            AnotarLogger.Debug("optimization snapshot updated:\n{0}", JsonConvert.SerializeObject(_userData.OptimizationSnapshot, Formatting.Indented));
+            Logger.Debug("optimization snapshot updated:\n{0}", JsonConvert.SerializeObject(_userData.OptimizationSnapshot, Formatting.Indented));
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
     /// </summary>
     class RunningApplicationDetector
     {
-        private static Logger AnotarLogger = LogManager.GetLogger(typeof(RunningApplicationDetector).FullName);
+        private static Logger Logger = LogManager.GetLogger(typeof(RunningApplicationDetector).FullName);
 
 
         SteamApplicationList _applicationList;
@@ -60,7 +60,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             }
             catch (Exception e)
             {
-                AnotarLogger.Warn("failed to get running processes: error='{0}'", e.Message);
+                Logger.Warn("failed to get running processes: error='{0}'", e.Message);
                 // Polling stops for good after a failure. procInfo is then empty, so this pass
                 // marks every application as not running.
                 _timer.Stop();

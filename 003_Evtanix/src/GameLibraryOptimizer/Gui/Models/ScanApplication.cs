@@ -322,7 +322,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
         }
 
         #region logging
-        private static readonly NLog.Logger AnotarLogger = NLog.LogManager.GetCurrentClassLogger();
+        private static readonly NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();
 
         /// <summary>
         /// This runs before the State PropertyChanged event. Failled logs at Error with the
@@ -339,19 +339,19 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             {
                 messageFormat = "scan application: status={0}, id='{1}', name='{2}', path='{3}', error='{4}'";
                 messageParameters = new object[] { State, _application.Id, _application.Name, _application.DirectoryPath, ErrorMessage };
-                AnotarLogger.Error("" + messageFormat, messageParameters);
+                Logger.Error("" + messageFormat, messageParameters);
             }
             else if (State == WorkloadState.Completed)
             {
                 messageFormat = "scan application: status={0}, id='{1}', name='{2}', path='{3}', size={4}, nbFiles={5}";
                 messageParameters = new object[] { State, _application.Id, _application.Name, _application.DirectoryPath, _application.PersistedData.LogicalSize, _application.PersistedData.NbFiles };
-                AnotarLogger.Info("" + messageFormat, messageParameters);
+                Logger.Info("" + messageFormat, messageParameters);
             }
             else if (!((WorkloadState)before == WorkloadState.Ready && State == WorkloadState.Canceled))
             {
                 messageFormat = "scan application: status={0}, id='{1}', name='{2}', path='{3}'";
                 messageParameters = new object[] { State, _application.Id, _application.Name, _application.DirectoryPath };
-                AnotarLogger.Info("" + messageFormat, messageParameters);
+                Logger.Info("" + messageFormat, messageParameters);
             }
         }
         #endregion

@@ -13,7 +13,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
     /// </summary>
     internal class SteamAppInfoWatcher
     {
-        private static readonly NLog.Logger AnotarLogger = NLog.LogManager.GetLogger(typeof(SteamAppInfoWatcher).FullName);
+        private static readonly NLog.Logger Logger = NLog.LogManager.GetLogger(typeof(SteamAppInfoWatcher).FullName);
         private static readonly string[] UtilityTypes = { "tool", "config", "application" };
 
         private readonly SteamConfiguration _steamConfiguration;
@@ -48,7 +48,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             }
             catch (Exception ex)
             {
-                AnotarLogger.Warn("failed to read '{0}': error='{1}'", _steamConfiguration.AppInfoVdf, ex.Message);
+                Logger.Warn("failed to read '{0}': error='{1}'", _steamConfiguration.AppInfoVdf, ex.Message);
             }
         }
 

@@ -15,7 +15,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
     /// </summary>
     internal class SteamApplicationList : ReactiveUI.ReactiveList<SteamApplication>
     {
-        private static Logger AnotarLogger = LogManager.GetLogger(
+        private static Logger Logger = LogManager.GetLogger(
             "Evtanix.GameLibraryOptimizer.Gui.Models.SteamApplicationList");
 
         private SteamConfiguration _steamConfiguration;
@@ -53,14 +53,14 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             // is indexed for them, so these checks run again on every call.
             if (_steamAppInfoWatcher.Utilities.Contains(ApplicationId))
             {
-                AnotarLogger.Debug(
+                Logger.Debug(
                     "application ignored: type=steam, id='{0}', reason='not a game'",
                     ApplicationId);
                 return null;
             }
             if (Constants.BLACKLISTED_APPLICATIONS.Contains(ApplicationId.ToString()))
             {
-                AnotarLogger.Debug(
+                Logger.Debug(
                     "application ignored: type=steam, id='{0}', reason='blacklisted'",
                     ApplicationId);
                 return null;
@@ -115,7 +115,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                 _indexByLibrary[index] = New;
                 Add(New);
 
-                AnotarLogger.Debug(
+                Logger.Debug(
                     "application registered: type=steam, id='{0}', name='{1}', path='{2}', priority={3}",
                     New.Id,
                     New.Name,
@@ -142,7 +142,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             Remove(item);
             _indexByLibrary.Remove(index);
 
-            AnotarLogger.Debug(
+            Logger.Debug(
                 "application unregistered: type=steam, id='{0}', name='{1}', path='{2}'",
                 item.Id,
                 item.Name,

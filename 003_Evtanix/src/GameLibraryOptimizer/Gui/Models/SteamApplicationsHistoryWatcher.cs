@@ -14,7 +14,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
     /// </summary>
     internal class SteamApplicationsHistoryWatcher
     {
-        private static readonly NLog.Logger AnotarLogger = NLog.LogManager.GetLogger(typeof(SteamApplicationsHistoryWatcher).FullName);
+        private static readonly NLog.Logger Logger = NLog.LogManager.GetLogger(typeof(SteamApplicationsHistoryWatcher).FullName);
 
         /// <summary>
         /// A line such as "[2018-05-12 21:03:29] ... AppID 440": its time stamp and the first app
@@ -80,7 +80,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                 }
                 catch (Exception ex)
                 {
-                    AnotarLogger.Warn("failed to read the applications history '{0}': error='{1}'", logFile, ex.Message);
+                    Logger.Warn("failed to read the applications history '{0}': error='{1}'", logFile, ex.Message);
                 }
             }
             _firstSeen = firstSeen;

@@ -10,7 +10,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
     /// </summary>
     internal class SteamClientCloser : IDisposable
     {
-        private static readonly NLog.Logger AnotarLogger = NLog.LogManager.GetLogger(typeof(SteamClientCloser).FullName);
+        private static readonly NLog.Logger Logger = NLog.LogManager.GetLogger(typeof(SteamClientCloser).FullName);
         private static readonly TimeSpan SHUTDOWN_TIMEOUT = TimeSpan.FromSeconds(30);
 
         private readonly SteamConfiguration _steamConfiguration = new SteamConfiguration();
@@ -27,7 +27,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             if (!_wasRunning)
                 return;
 
-            AnotarLogger.Info("closing the Steam client");
+            Logger.Info("closing the Steam client");
             Process.Start(_steamConfiguration.SteamExe, "-shutdown")?.Dispose();
             foreach (var client in clients)
             {
@@ -44,7 +44,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             _disposed = true;
             if (_wasRunning)
             {
-                AnotarLogger.Info("starting the Steam client again");
+                Logger.Info("starting the Steam client again");
                 Process.Start(_steamConfiguration.SteamExe)?.Dispose();
             }
         }

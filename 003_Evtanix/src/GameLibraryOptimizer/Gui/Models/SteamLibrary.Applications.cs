@@ -77,7 +77,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             }
             catch (Exception error)
             {
-                AnotarLogger.Warn("failed to read the application manifest '{0}': error='{1}'", FilePath, error.Message);
+                Logger.Warn("failed to read the application manifest '{0}': error='{1}'", FilePath, error.Message);
             }
         }
 

@@ -15,7 +15,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
 {
     partial class SteamLibrary : INotifyPropertyChanged, IHasPath, IDisposable
     {
-        private static NLog.Logger AnotarLogger = NLog.LogManager.GetLogger("Evtanix.GameLibraryOptimizer.Gui.Models.SteamLibrary");
+        private static NLog.Logger Logger = NLog.LogManager.GetLogger("Evtanix.GameLibraryOptimizer.Gui.Models.SteamLibrary");
 
         private PropertyChangedEventHandler _propertyChanged;
         private SteamApplicationList _applicationList;
@@ -129,7 +129,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             if (!Directory.Exists(steamPath))
             {
                 Directory.CreateDirectory(steamPath);
-                AnotarLogger.Warn("the directory '{0}' did not exist and has been created", steamPath);
+                Logger.Warn("the directory '{0}' did not exist and has been created", steamPath);
             }
 
             // Handlers run on the UI dispatcher because they change Applications. Events are
@@ -160,16 +160,16 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                     try
                     {
                         File.Delete(file);
-                        AnotarLogger.Info("temporary file '{0}' deleted", file);
+                        Logger.Info("temporary file '{0}' deleted", file);
                     }
                     catch (Exception error)
                     {
-                        AnotarLogger.Warn("failed to delete temporary file '{0}': error='{1}'", file, error.Message);
+                        Logger.Warn("failed to delete temporary file '{0}': error='{1}'", file, error.Message);
                     }
                 }
             }
             else
-                AnotarLogger.Warn("the directory '{0}' does not exist", steamAppsPath);
+                Logger.Warn("the directory '{0}' does not exist", steamAppsPath);
 
 
             string steamAppsCommonPath = System.IO.Path.Combine(Path, "SteamApps\\common\\");
@@ -181,16 +181,16 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                     {
                         // Temporary directories are deleted recursively, with their contents.
                         Directory.Delete(directory, true);
-                        AnotarLogger.Info("temporary directory '{0}' deleted", directory);
+                        Logger.Info("temporary directory '{0}' deleted", directory);
                     }
                     catch (Exception error)
                     {
-                        AnotarLogger.Warn("failed to delete temporary directory '{0}': error='{1}'", directory, error.Message);
+                        Logger.Warn("failed to delete temporary directory '{0}': error='{1}'", directory, error.Message);
                     }
                 }
             }
             else
-                AnotarLogger.Warn("the directory '{0}' does not exist", steamAppsCommonPath);
+                Logger.Warn("the directory '{0}' does not exist", steamAppsCommonPath);
 
         }
 

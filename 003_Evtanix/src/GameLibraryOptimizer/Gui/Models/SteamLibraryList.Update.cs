@@ -30,7 +30,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                 library.Drive.Libraries.Remove(library);
                 foreach (SteamApplication application in library.Applications.ToArray())
                     _applicationList.DeleteApplication(library.Path, application.Id);
-                AnotarLogger.Debug("library unregistered: type=steam, path='{0}'", library.Path);
+                Logger.Debug("library unregistered: type=steam, path='{0}'", library.Path);
                 library.Dispose();
             }
 
@@ -39,7 +39,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                 Drive drive = _driveList.FirstOrDefault(x => AppUtils.PathEquals(x.Path, Path.GetPathRoot(path)));
                 if (drive == null)
                 {
-                    AnotarLogger.Warn("library ignored: type=steam, path='{0}', reason='drive not managed'", path);
+                    Logger.Warn("library ignored: type=steam, path='{0}', reason='drive not managed'", path);
                     continue;
                 }
                 try
@@ -47,11 +47,11 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                     var library = new SteamLibrary(_applicationList, drive, path);
                     drive.Libraries.Add(library);
                     Add(library);
-                    AnotarLogger.Debug("library registered: type=steam, path='{0}', applications={1}", library.Path, library.Applications.Count);
+                    Logger.Debug("library registered: type=steam, path='{0}', applications={1}", library.Path, library.Applications.Count);
                 }
                 catch (Exception ex)
                 {
-                    AnotarLogger.Warn("failed to register library: type=steam, path='{0}', error='{1}'", path, ex.Message);
+                    Logger.Warn("failed to register library: type=steam, path='{0}', error='{1}'", path, ex.Message);
                 }
             }
         }

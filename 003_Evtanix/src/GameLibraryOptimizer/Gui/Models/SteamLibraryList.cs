@@ -27,7 +27,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             set => _fileSystemWatcher.EnableRaisingEvents = value;
         }
 
-        private static NLog.Logger AnotarLogger = NLog.LogManager.GetLogger("Evtanix.GameLibraryOptimizer.Gui.Models.SteamLibraryList");
+        private static NLog.Logger Logger = NLog.LogManager.GetLogger("Evtanix.GameLibraryOptimizer.Gui.Models.SteamLibraryList");
 
         private FileSystemWatcher _fileSystemWatcher = new FileSystemWatcher();
 

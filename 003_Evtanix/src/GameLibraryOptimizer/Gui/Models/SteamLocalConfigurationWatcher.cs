@@ -15,7 +15,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
     /// </summary>
     internal class SteamLocalConfigurationWatcher
     {
-        private static readonly NLog.Logger AnotarLogger = NLog.LogManager.GetLogger(typeof(SteamLocalConfigurationWatcher).FullName);
+        private static readonly NLog.Logger Logger = NLog.LogManager.GetLogger(typeof(SteamLocalConfigurationWatcher).FullName);
         private const string LOCAL_CONFIGURATION_FILE_NAME = "localconfig.vdf";
 
         private readonly SteamConfiguration _steamConfiguration;
@@ -78,7 +78,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                 }
                 catch (Exception ex)
                 {
-                    AnotarLogger.Warn("failed to read the local configuration '{0}': error='{1}'", filePath, ex.Message);
+                    Logger.Warn("failed to read the local configuration '{0}': error='{1}'", filePath, ex.Message);
                 }
             }
             _lastUsed = lastUsed;

@@ -5,7 +5,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
 {
     internal partial class WorkExecutor
     {
-        private static readonly NLog.Logger AnotarLogger = NLog.LogManager.GetLogger(typeof(WorkExecutor).FullName);
+        private static readonly NLog.Logger Logger = NLog.LogManager.GetLogger(typeof(WorkExecutor).FullName);
 
         /// <summary>
         /// Takes the next queued workload out of the queue and starts it, handing it the shared
@@ -44,7 +44,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             catch (Exception e)
             {
                 // A workload that cannot start ends the run, as a failed one does.
-                AnotarLogger.Error("workload failed to start: title='{0}', error='{1}'", next.Title, e.Message);
+                Logger.Error("workload failed to start: title='{0}', error='{1}'", next.Title, e.Message);
                 next.PropertyChanged -= OnCurrentWorkloadPropertyChanged;
                 CurrentWorkload = null;
                 Reset();
