@@ -22,15 +22,15 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Styles
 
     private void MaximizeRestoreClick(object sender, RoutedEventArgs e)
     {
-      Window w = (Window)(sender as FrameworkElement).TemplatedParent;
+      Window window = (Window)(sender as FrameworkElement).TemplatedParent;
       // Any state other than Normal restores to Normal.
-      if(w.WindowState == WindowState.Normal)
+      if(window.WindowState == WindowState.Normal)
       {
-        w.WindowState = WindowState.Maximized;
+        window.WindowState = WindowState.Maximized;
       }
       else
       {
-        w.WindowState = WindowState.Normal;
+        window.WindowState = WindowState.Normal;
       }
     }
 
