@@ -318,11 +318,11 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
 
     public void CheckForUpdate()
     {
-      Process p = new Process();
+      Process process = new Process();
       // Must be set before Start, or Exited is never raised.
-      p.EnableRaisingEvents = true;
-      p.StartInfo = new ProcessStartInfo(AppUtils.GetAppPath() + BuildEnv.DAEMON_FILE_NAME, "-u");
-      p.Exited += (object sender, EventArgs args) =>
+      process.EnableRaisingEvents = true;
+      process.StartInfo = new ProcessStartInfo(AppUtils.GetAppPath() + BuildEnv.DAEMON_FILE_NAME, "-u");
+      process.Exited += (object sender, EventArgs args) =>
       {
         // Exit code 1 means the update process has been launched - close this window
         if((sender as Process).ExitCode == 1)
@@ -331,7 +331,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
         }
         (sender as Process).Dispose();
       };
-      p.Start();
+      process.Start();
     }
 
     public void OpenInfo()
