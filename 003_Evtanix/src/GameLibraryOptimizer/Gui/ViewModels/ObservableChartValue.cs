@@ -8,26 +8,26 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
 {
     class ObservableChartValue<T> : ObservableValue, IDisposable where T : INotifyPropertyChanged
     {
-        T _object;
+        T _source;
         string _propertyName;
 
-        public ObservableChartValue(T Object, string PropertyName)
+        public ObservableChartValue(T Source, string PropertyName)
         {
-            _object = Object;
+            _source = Source;
             _propertyName = PropertyName;
 
             // The source's event now references this instance, so it lives as long as the source
             // until Dispose unsubscribes.
-            _object.PropertyChanged += ObjectPropertyChanged;
-            Value = Convert.ToDouble(_object.GetType().GetProperty(_propertyName).GetValue(_object, null));
+            _source.PropertyChanged += SourcePropertyChanged;
+            Value = Convert.ToDouble(_source.GetType().GetProperty(_propertyName).GetValue(_source, null));
         }
 
-        void ObjectPropertyChanged(object sender, PropertyChangedEventArgs e)
+        void SourcePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // A notification with a null or empty name, meaning all properties changed, does not
             // match, so Value is not refreshed then.
             if (e.PropertyName == _propertyName)
-                Value = Convert.ToDouble(_object.GetType().GetProperty(_propertyName).GetValue(_object, null));
+                Value = Convert.ToDouble(_source.GetType().GetProperty(_propertyName).GetValue(_source, null));
         }
 
         #region IDisposable Support
@@ -39,7 +39,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.ViewModels
             {
                 if (disposing)
                 {
-                    _object.PropertyChanged -= ObjectPropertyChanged;
+                    _source.PropertyChanged -= SourcePropertyChanged;
                 }
                 disposedValue = true;
             }
