@@ -28,26 +28,26 @@ namespace Evtanix.TabbedWindowManager.Gui.Converters
             return (x - B) / a;
         }
 
-        private double GetDoubleValue(object parameter, double defaultValue)
+        private double GetDoubleValue(object value, double defaultValue)
         {
-            double a;
-            if (parameter != null)
+            double result;
+            if (value != null)
             {
                 try
                 {
-                    a = System.Convert.ToDouble(parameter);
+                    result = System.Convert.ToDouble(value);
                 }
                 catch
                 {
-                    a = defaultValue;
+                    result = defaultValue;
                 }
             }
             else
             {
-                a = defaultValue;
+                result = defaultValue;
             }
 
-            return a;
+            return result;
         }
     }
 }
