@@ -115,7 +115,7 @@ namespace Evtanix.TabbedWindowManager.Gui
                                     // 0xFFFF is HWND_BROADCAST, so every top-level window,
                                     // including the service's, learns that the file changed.
                                     // PostMessage does not wait for a reply.
-                                    User32.PostMessage(new IntPtr(0xFFFF), Constants.WM_CONF_UPDATED, new IntPtr(0), new IntPtr(0));
+                                    User32.PostMessage(new IntPtr(0xFFFF), Constants.WM_CONF_UPDATED, IntPtr.Zero, IntPtr.Zero);
                                 }
                             }
                             else
@@ -161,7 +161,7 @@ namespace Evtanix.TabbedWindowManager.Gui
 
                                     BondUtils.Save(AppUtils.GetAppDataPath(true) + "TidyTabs.conf", config);
 
-                                    User32.PostMessage(new IntPtr(0xFFFF), Constants.WM_CONF_UPDATED, new IntPtr(0), new IntPtr(0));
+                                    User32.PostMessage(new IntPtr(0xFFFF), Constants.WM_CONF_UPDATED, IntPtr.Zero, IntPtr.Zero);
                                 }
                             }
                             else
