@@ -193,7 +193,7 @@ namespace Evtanix.TabbedWindowManager.Gui
             }
             else
             {
-                MessageBox.Show($"{"TidyTabs.Gui.exe"} can not be launched directly, please use {"TidyTabs.Daemon.exe"} instead.",
+                MessageBox.Show("TidyTabs.Gui.exe can not be launched directly, please use TidyTabs.Daemon.exe instead.",
                                 "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
                 Application.Current.Shutdown();
             }
