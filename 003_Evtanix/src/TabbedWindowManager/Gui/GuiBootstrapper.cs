@@ -146,7 +146,7 @@ namespace Evtanix.TabbedWindowManager.Gui
                             {
                                 var vm = IoC.Get<WindowFilterViewModel>();
                                 vm.WindowFilter = rule;
-                                vm.IsNewGroup = args.IsNew;
+                                vm.IsNewWindowFilter = args.IsNew;
                                 // Same naming rule as for groups: an edited rule may keep its own
                                 // name.
                                 vm.ForbiddenNames = config.Blacklist.Where(x => args.IsNew || x.Name != rule.Name)

@@ -45,21 +45,21 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
 
         //-------------------------------------------------
 
-        public bool IsNewGroup
+        public bool IsNewWindowFilter
         {
             get
             {
-                return m_isNewGroup;
+                return m_isNewWindowFilter;
             }
             set
             {
-                if (m_isNewGroup == value)
+                if (m_isNewWindowFilter == value)
                     return;
 
-                m_isNewGroup = value;
+                m_isNewWindowFilter = value;
 
                 NotifyOfPropertyChange(() => CanOk);
-                NotifyOfPropertyChange(() => IsNewGroup);
+                NotifyOfPropertyChange(() => IsNewWindowFilter);
             }
         }
 
@@ -138,7 +138,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
                 if (!string.IsNullOrEmpty(WindowFilter.Error))
                     return false;   // Don't even look for changes if the data isn't valid
 
-                if (IsNewGroup)
+                if (IsNewWindowFilter)
                     return true;    // Allow adding a new data as soon as it is valid
 
                 // Bond.Comparer.Equal compares field values, so an edit that is changed back to
@@ -280,7 +280,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
         #region Fields
 
         private List<string> m_ForbiddenNames;
-        private bool m_isNewGroup;
+        private bool m_isNewWindowFilter;
 
         // Save/restore pattern. We don't want the changes to be applied before the clicking on OK because we're in a dialog. What would happen if user hit cancel?
         private WindowFilter m_savedWindowFilter;

@@ -25,7 +25,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
     {
         private readonly Regex m_processNameRegEx = new Regex(@"^(?!\s+).+\.exe$");
         private List<string> m_forbiddenNames = null;
-        private bool m_isNewGroup = false;
+        private bool m_isNewWindowFilter = false;
         protected override System.Threading.Tasks.Task OnActivateAsync(System.Threading.CancellationToken cancellationToken)
         {
             // Runs on each activation, so the filter assigned just before ShowDialog becomes the
@@ -67,21 +67,21 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
         }
 
         /// <summary>
-        /// Check if we are creating a new group.
+        /// Check if we are creating a new window filter.
         /// </summary>
-        public bool IsNewGroup
+        public bool IsNewWindowFilter
         {
             get
             {
-                return m_isNewGroup;
+                return m_isNewWindowFilter;
             }
             set
             {
-                if (m_isNewGroup != value)
+                if (m_isNewWindowFilter != value)
                 {
-                    m_isNewGroup = value;
+                    m_isNewWindowFilter = value;
                     NotifyOfPropertyChange(() => CanOk);
-                    NotifyOfPropertyChange(() => IsNewGroup);
+                    NotifyOfPropertyChange(() => IsNewWindowFilter);
                 }
             }
         }
@@ -179,7 +179,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
                 // A new rule may be accepted unchanged. An edit must differ from the saved
                 // original under the Bond comparer, so pressing Ok on an untouched rule is
                 // blocked.
-                return IsNewGroup || (!global::Bond.Comparer.Equal(WindowFilter, m_savedWindowFilter));
+                return IsNewWindowFilter || (!global::Bond.Comparer.Equal(WindowFilter, m_savedWindowFilter));
             }
         }
 
