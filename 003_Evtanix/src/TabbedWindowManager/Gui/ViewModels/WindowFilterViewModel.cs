@@ -266,9 +266,9 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
                 // The first call passes no buffer and only yields the required size; the second
                 // fills a buffer of that size.
                 Native.GetCmdLine(processId, null, out outputSize, true);
-                StringBuilder builder2 = new StringBuilder((int)outputSize);
-                Native.GetCmdLine(processId, builder2, out outputSize, true);
-                WindowFilter.CmdLine = builder2.ToString();
+                StringBuilder cmdLineBuilder = new StringBuilder((int)outputSize);
+                Native.GetCmdLine(processId, cmdLineBuilder, out outputSize, true);
+                WindowFilter.CmdLine = cmdLineBuilder.ToString();
             }
 
             if (m_setTitle)
