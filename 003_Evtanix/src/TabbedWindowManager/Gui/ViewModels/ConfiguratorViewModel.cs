@@ -154,13 +154,13 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
 
             if (_configuration != null)
             {
-                ((INotifyPropertyChanged)_configuration).PropertyChanged -= OnConfigurationChangedEventHandler;
+                _configuration.PropertyChanged -= OnConfigurationChangedEventHandler;
                 _configuration.Groups.CollectionChanged -= Groups_CollectionChanged;
             }
 
             if (_savedConfiguration != null)
             {
-                ((INotifyPropertyChanged)_savedConfiguration).PropertyChanged -= OnConfigurationChangedEventHandler;
+                _savedConfiguration.PropertyChanged -= OnConfigurationChangedEventHandler;
                 _savedConfiguration.Groups.CollectionChanged -= Groups_CollectionChanged;
             }
         }
@@ -179,7 +179,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
                 // after Reset) no longer raise notifications here.
                 if (_configuration != null)
                 {
-                    ((INotifyPropertyChanged)_configuration).PropertyChanged -= OnConfigurationChangedEventHandler;
+                    _configuration.PropertyChanged -= OnConfigurationChangedEventHandler;
                     _configuration.Groups.CollectionChanged -= Groups_CollectionChanged;
                 }
 
@@ -192,7 +192,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
 
                 if (_configuration != null)
                 {
-                    ((INotifyPropertyChanged)_configuration).PropertyChanged += OnConfigurationChangedEventHandler;
+                    _configuration.PropertyChanged += OnConfigurationChangedEventHandler;
                     _configuration.Groups.CollectionChanged += Groups_CollectionChanged;
                 }
 

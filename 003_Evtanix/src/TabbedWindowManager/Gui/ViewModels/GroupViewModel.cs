@@ -105,7 +105,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
                 // Detach from the replaced group so its later edits no longer re-evaluate CanOk.
                 if (m_group != null)
                 {
-                    (m_group as INotifyPropertyChanged).PropertyChanged -= OnGroupChangedEventHandler;
+                    m_group.PropertyChanged -= OnGroupChangedEventHandler;
                 }
 
                 m_group = value;
@@ -114,7 +114,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
 
                 if (m_group != null)
                 {
-                    (m_group as INotifyPropertyChanged).PropertyChanged += OnGroupChangedEventHandler;
+                    m_group.PropertyChanged += OnGroupChangedEventHandler;
                 }
 
                 // The filter list edits the same collection the group holds, so rule edits land in

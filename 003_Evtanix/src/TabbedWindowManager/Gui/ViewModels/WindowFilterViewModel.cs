@@ -40,7 +40,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
         {
             // The caller keeps the rule: the closed dialog stops following it.
             if (close && _windowFilter != null)
-                (_windowFilter as INotifyPropertyChanged).PropertyChanged -= OnWindowFilterChangedEventHandler;
+                _windowFilter.PropertyChanged -= OnWindowFilterChangedEventHandler;
             return base.OnDeactivateAsync(close, cancellationToken);
         }
 
@@ -116,14 +116,14 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
                 // Detach from the previous filter so its later edits no longer re-raise CanOk.
                 if (_windowFilter != null)
                 {
-                    (_windowFilter as INotifyPropertyChanged).PropertyChanged -= OnWindowFilterChangedEventHandler;
+                    _windowFilter.PropertyChanged -= OnWindowFilterChangedEventHandler;
                 }
                 _windowFilter = value;
                 NotifyOfPropertyChange(() => CanOk);
                 NotifyOfPropertyChange(() => WindowFilter);
                 if (_windowFilter != null)
                 {
-                    (_windowFilter as INotifyPropertyChanged).PropertyChanged += OnWindowFilterChangedEventHandler;
+                    _windowFilter.PropertyChanged += OnWindowFilterChangedEventHandler;
                 }
                 this.NotifyOfPropertyChange(() => CanOk);
                 this.NotifyOfPropertyChange(() => WindowFilter);
