@@ -25,7 +25,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
     {
         private readonly Regex m_processNameRegEx = new Regex(@"^(?!\s+).+\.exe$");
         private List<string> m_forbiddenNames = null;
-        private bool m_isNewGroup = false;
+        private bool m_isNewWindowFilter = false;
         protected override System.Threading.Tasks.Task OnActivateAsync(System.Threading.CancellationToken cancellationToken)
         {
             // Runs on each activation, so the filter assigned just before ShowDialog becomes the
@@ -40,7 +40,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
         {
             // The caller keeps the rule: the closed dialog stops following it.
             if (close && _windowFilter != null)
-                (_windowFilter as INotifyPropertyChanged).PropertyChanged -= OnWindowFilterChangedEventHandler;
+                _windowFilter.PropertyChanged -= OnWindowFilterChangedEventHandler;
             return base.OnDeactivateAsync(close, cancellationToken);
         }
 
@@ -67,21 +67,21 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
         }
 
         /// <summary>
-        /// Check if we are creating a new group.
+        /// Check if we are creating a new window filter.
         /// </summary>
-        public bool IsNewGroup
+        public bool IsNewWindowFilter
         {
             get
             {
-                return m_isNewGroup;
+                return m_isNewWindowFilter;
             }
             set
             {
-                if (m_isNewGroup != value)
+                if (m_isNewWindowFilter != value)
                 {
-                    m_isNewGroup = value;
+                    m_isNewWindowFilter = value;
                     NotifyOfPropertyChange(() => CanOk);
-                    NotifyOfPropertyChange(() => IsNewGroup);
+                    NotifyOfPropertyChange(() => IsNewWindowFilter);
                 }
             }
         }
@@ -116,14 +116,14 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
                 // Detach from the previous filter so its later edits no longer re-raise CanOk.
                 if (_windowFilter != null)
                 {
-                    (_windowFilter as INotifyPropertyChanged).PropertyChanged -= OnWindowFilterChangedEventHandler;
+                    _windowFilter.PropertyChanged -= OnWindowFilterChangedEventHandler;
                 }
                 _windowFilter = value;
                 NotifyOfPropertyChange(() => CanOk);
                 NotifyOfPropertyChange(() => WindowFilter);
                 if (_windowFilter != null)
                 {
-                    (_windowFilter as INotifyPropertyChanged).PropertyChanged += OnWindowFilterChangedEventHandler;
+                    _windowFilter.PropertyChanged += OnWindowFilterChangedEventHandler;
                 }
                 this.NotifyOfPropertyChange(() => CanOk);
                 this.NotifyOfPropertyChange(() => WindowFilter);
@@ -179,7 +179,7 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
                 // A new rule may be accepted unchanged. An edit must differ from the saved
                 // original under the Bond comparer, so pressing Ok on an untouched rule is
                 // blocked.
-                return IsNewGroup || (!global::Bond.Comparer.Equal(WindowFilter, m_savedWindowFilter));
+                return IsNewWindowFilter || (!global::Bond.Comparer.Equal(WindowFilter, m_savedWindowFilter));
             }
         }
 
@@ -266,9 +266,9 @@ namespace Evtanix.TabbedWindowManager.Gui.ViewModels
                 // The first call passes no buffer and only yields the required size; the second
                 // fills a buffer of that size.
                 Native.GetCmdLine(processId, null, out outputSize, true);
-                StringBuilder builder2 = new StringBuilder((int)outputSize);
-                Native.GetCmdLine(processId, builder2, out outputSize, true);
-                WindowFilter.CmdLine = builder2.ToString();
+                StringBuilder cmdLineBuilder = new StringBuilder((int)outputSize);
+                Native.GetCmdLine(processId, cmdLineBuilder, out outputSize, true);
+                WindowFilter.CmdLine = cmdLineBuilder.ToString();
             }
 
             if (m_setTitle)
