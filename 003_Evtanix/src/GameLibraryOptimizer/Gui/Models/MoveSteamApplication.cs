@@ -16,94 +16,94 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
    internal class MoveSteamApplication : IWorkload, INotifyPropertyChanged, ISharedWorkloadResourceConsumer, IDisposable {
       private static readonly NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();
 
-      private PropertyChangedEventHandler PropertyChangedEvent;
+      private PropertyChangedEventHandler _propertyChanged;
       public event PropertyChangedEventHandler PropertyChanged {
          add {
             ThrowIfDisposed();
-            PropertyChangedEventHandler handler2;
-            PropertyChangedEventHandler handler = this.PropertyChangedEvent;
+            PropertyChangedEventHandler expected;
+            PropertyChangedEventHandler current = this._propertyChanged;
             do {
-               handler2 = handler;
+               expected = current;
                // Lock-free subscribe: the delegate is rebuilt from the value that was read and
                // swapped in only if no other thread changed it meanwhile. Otherwise the loop
                // retries, so no handler is lost.
-               PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Combine(handler2, value);
-               handler = Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this.PropertyChangedEvent, value2, handler2);
-            } while (handler != handler2);
+               PropertyChangedEventHandler combined = (PropertyChangedEventHandler)Delegate.Combine(expected, value);
+               current = Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this._propertyChanged, combined, expected);
+            } while (current != expected);
          }
 
          remove {
             ThrowIfDisposed();
-            PropertyChangedEventHandler handler2;
-            PropertyChangedEventHandler handler = this.PropertyChangedEvent;
+            PropertyChangedEventHandler expected;
+            PropertyChangedEventHandler current = this._propertyChanged;
             do {
-               handler2 = handler;
+               expected = current;
                // Same compare-and-swap retry as in add, here for unsubscribing.
-               PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Remove(handler2, value);
-               handler = Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this.PropertyChangedEvent, value2, handler2);
-            } while (handler != handler2);
+               PropertyChangedEventHandler remaining = (PropertyChangedEventHandler)Delegate.Remove(expected, value);
+               current = Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this._propertyChanged, remaining, expected);
+            } while (current != expected);
          }
       }
 
-      private string P_Title;
+      private string _title;
       public string Title {
          get {
             ThrowIfDisposed();
-            return P_Title;
+            return _title;
          }
          private set {
-            if(String.Equals(P_Title, value, StringComparison.CurrentCulture)) {
+            if(String.Equals(_title, value, StringComparison.CurrentCulture)) {
                return;
             }
-            P_Title = value;
+            _title = value;
             OnPropertyChanged("Title");
          }
       }
 
-      private string P_Description;
+      private string _description;
       public string Description {
          get {
             ThrowIfDisposed();
-            return P_Description;
+            return _description;
          }
          private set {
-            if(String.Equals(P_Description, value, StringComparison.CurrentCulture)) {
+            if(String.Equals(_description, value, StringComparison.CurrentCulture)) {
                return;
             }
-            P_Description = value;
+            _description = value;
             OnPropertyChanged("Description");
          }
       }
 
-      private string P_Icon = "FolderMove";
+      private string _icon = "FolderMove";
       public string Icon {
          get {
             ThrowIfDisposed();
-            return P_Icon;
+            return _icon;
          }
          private set {
-            if(String.Equals(P_Icon, value, StringComparison.CurrentCulture)) {
+            if(String.Equals(_icon, value, StringComparison.CurrentCulture)) {
                return;
             }
-            P_Icon = value;
+            _icon = value;
             OnPropertyChanged("Icon");
          }
       }
 
-      private WorkloadState P_State;
+      private WorkloadState _state;
       public WorkloadState State {
          get {
             ThrowIfDisposed();
-            return P_State;
+            return _state;
          }
          private set {
             // A workload disposed while its copy was being canceled ignores the late change.
-            if(P_State == value || disposed) {
+            if(_state == value || disposed) {
                return;
             }
 
             object before = State;
-            P_State = value;
+            _state = value;
             // The Can* flags are raised before OnStateChanged runs. When the new state is
             // finished, OnStateChanged releases the shared closer and detaches from the copy, all
             // before "State" itself is raised.
@@ -111,38 +111,37 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
             OnPropertyChanged("CanPause");
             OnPropertyChanged("CanResume");
             OnPropertyChanged("CanCancel");
-            object after = State;
-            OnStateChanged(before, after);
+            OnStateChanged(before, State);
             OnPropertyChanged("State");
          }
       }
 
-      private string P_ErrorMessage;
+      private string _errorMessage;
       public string ErrorMessage {
          get {
             ThrowIfDisposed();
-            return P_ErrorMessage;
+            return _errorMessage;
          }
          private set {
-            if (String.Equals(P_ErrorMessage, value, StringComparison.CurrentCulture)) {
+            if (String.Equals(_errorMessage, value, StringComparison.CurrentCulture)) {
                return;
             }
-            P_ErrorMessage = value;
+            _errorMessage = value;
             OnPropertyChanged("ErrorMessage");
          }
       }
 
-      private long P_WorkDone;
+      private long _workDone;
       public long WorkDone {
          get {
             ThrowIfDisposed();
-            return P_WorkDone;
+            return _workDone;
          }
          private set {
-            if(P_WorkDone == value) {
+            if(_workDone == value) {
                return;
             }
-            P_WorkDone = value;
+            _workDone = value;
             // WorkToDo is derived from this value, so it is raised too. For example, quantity 10
             // GB and done 4 GB gives 6 GB to do.
             OnPropertyChanged("WorkToDo");
@@ -150,17 +149,17 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
          }
       }
 
-      private long P_WorkQuantity;
+      private long _workQuantity;
       public long WorkQuantity {
          get {
             ThrowIfDisposed();
-            return P_WorkQuantity;
+            return _workQuantity;
          }
          private set {
-            if(P_WorkQuantity == value) {
+            if(_workQuantity == value) {
                return;
             }
-            P_WorkQuantity = value;
+            _workQuantity = value;
             OnPropertyChanged("WorkToDo");
             OnPropertyChanged("WorkQuantity");
          }
@@ -173,19 +172,19 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
          }
       }
 
-      private ISharedWorkloadResources P_SharedWorkloadResources;
+      private ISharedWorkloadResources _sharedWorkloadResources;
       public ISharedWorkloadResources SharedWorkloadResources {
          private get {
-            return P_SharedWorkloadResources;
+            return _sharedWorkloadResources;
          }
          set {            
             // The equality test comes before ThrowIfDisposed, so assigning the current value after
             // disposal does not throw.
-            if (Object.Equals(P_SharedWorkloadResources, value)) {
+            if (Object.Equals(_sharedWorkloadResources, value)) {
                return;
             }
             ThrowIfDisposed();
-            P_SharedWorkloadResources = value;
+            _sharedWorkloadResources = value;
             OnPropertyChanged("SharedWorkloadResources");            
          }
       }
@@ -374,8 +373,8 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
          _persistedData.NbFiles = (uint)_deepFileCopy?.CopiedFiles;
          _persistedData.LogicalSize = (ulong)_deepFileCopy?.CopiedSize;
          // Every ClusterSize value gets a physical size.
-         foreach(var sizeMetric in (ClusterSize[])Enum.GetValues(typeof(ClusterSize))) {
-            _persistedData.PhysicalSize[sizeMetric] = (ulong)_deepFileCopy?.CopiedPhysicalSize[sizeMetric];
+         foreach(var clusterSize in (ClusterSize[])Enum.GetValues(typeof(ClusterSize))) {
+            _persistedData.PhysicalSize[clusterSize] = (ulong)_deepFileCopy?.CopiedPhysicalSize[clusterSize];
          }
          await Task.Delay(1000);
          State = WorkloadState.Completed;
@@ -532,7 +531,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
       }
 
       public virtual void OnPropertyChanged(string propertyName) {
-         PropertyChangedEventHandler propertyChanged = this.PropertyChangedEvent;
+         PropertyChangedEventHandler propertyChanged = this._propertyChanged;
          if (propertyChanged != null) {
             propertyChanged.Invoke(this, new PropertyChangedEventArgs(propertyName));
          }
