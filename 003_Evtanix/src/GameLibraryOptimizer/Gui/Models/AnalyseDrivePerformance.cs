@@ -201,7 +201,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
         #endregion /Workload's properties listing
 
         #region Workload's implementation
-        CancellationTokenSource _cancellationToken = new CancellationTokenSource();
+        CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
         PauseTokenSource _pauseTokenSource = new PauseTokenSource();
 
         Random _random = new Random();
@@ -236,7 +236,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             State = WorkloadState.Started;
             Task.Run(async () =>
             {
-                await Work(_cancellationToken.Token, _pauseTokenSource.Token);
+                await Work(_cancellationTokenSource.Token, _pauseTokenSource.Token);
             });
         }
 
@@ -294,7 +294,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             {
                 // Clearing the pause lets a paused loop leave WaitWhilePausedAsync and reach
                 // ThrowIfCancellationRequested. The loop then reports Canceled itself.
-                _cancellationToken.Cancel();
+                _cancellationTokenSource.Cancel();
                 _pauseTokenSource.IsPaused = false;
             }
             else
@@ -332,7 +332,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             try {
                 // CreateNew fails if the file already exists. DeleteOnClose removes the file when
                 // the stream is disposed, even on cancel or failure.
-                using (FileStream sourceStream = new FileStream(_drivePerformance.DrivePath + tmpDirPath + TMP_FILE_NAME, 
+                using (FileStream tmpFileStream = new FileStream(_drivePerformance.DrivePath + tmpDirPath + TMP_FILE_NAME, 
                     FileMode.CreateNew, FileAccess.ReadWrite, FileShare.ReadWrite, 512, FILE_FLAG_NO_BUFFERING | FileOptions.DeleteOnClose))
                 {
                     System.Diagnostics.Stopwatch watch = new System.Diagnostics.Stopwatch();
@@ -366,7 +366,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                         // The stopwatch only accumulates write time. Filling the buffer and
                         // dispatching progress stay outside it.
                         watch.Start();
-                        await sourceStream.WriteAsync(data, 0, data.Length);
+                        await tmpFileStream.WriteAsync(data, 0, data.Length);
                         watch.Stop();
 
                         Application.Current.Dispatcher.Invoke(() =>
@@ -465,7 +465,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
         private void DisposeManaged()
         {
             // The exchange ensures the token source is disposed at most once.
-            Interlocked.Exchange(ref _cancellationToken, null)?.Dispose();
+            Interlocked.Exchange(ref _cancellationTokenSource, null)?.Dispose();
         }
 
         private void ThrowIfDisposed()
