@@ -15,12 +15,12 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
         private static NLog.Logger Logger = NLog.LogManager.GetLogger(typeof(DriveList).FullName);
 
         private Configuration _configuration;
-        private DrivePerformanceAnalyser _drivePerformanceList;
+        private DrivePerformanceAnalyser _drivePerformanceAnalyser;
 
-        public DriveList(Configuration Configuration, DrivePerformanceAnalyser DrivePerformanceList)
+        public DriveList(Configuration Configuration, DrivePerformanceAnalyser DrivePerformanceAnalyser)
         {
             _configuration = Configuration;
-            _drivePerformanceList = DrivePerformanceList;
+            _drivePerformanceAnalyser = DrivePerformanceAnalyser;
 
             ChangeTrackingEnabled = true;
 
@@ -50,7 +50,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
 
             try
             {
-                Drive = new Drive(DriveInfo.Name, _configuration.DriveConfigurations[DriveInfo.Name], _drivePerformanceList.GetDrivePerformance(DriveInfo.Name));
+                Drive = new Drive(DriveInfo.Name, _configuration.DriveConfigurations[DriveInfo.Name], _drivePerformanceAnalyser.GetDrivePerformance(DriveInfo.Name));
 
                 Add(Drive);
 

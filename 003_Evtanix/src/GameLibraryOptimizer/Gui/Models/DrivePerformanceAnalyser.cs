@@ -46,7 +46,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
 
             _drivePerformances[DrivePath] = new DrivePerformance(this, DrivePath, _userData.DrivePerformancesV1.ContainsKey(DrivePath) ? _userData.DrivePerformancesV1[DrivePath] : (double?)null);
             // Subscribed exactly once per instance, because instances are created only here.
-            _drivePerformances[DrivePath].PropertyChanged += DrivePerformanceAnalyser_PropertyChanged;
+            _drivePerformances[DrivePath].PropertyChanged += DrivePerformance_PropertyChanged;
 
             Normalize();
             UpdateCanUpdateAll();
@@ -81,7 +81,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             }
         }
 
-        private void DrivePerformanceAnalyser_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        private void DrivePerformance_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // A non-null score is persisted and triggers renormalisation. A score set to null
             // leaves both the stored value and the normalised values as they were.
