@@ -371,16 +371,16 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
 
             // Example: 8 sectors per cluster × 512 bytes per sector = 4096 bytes. The product must
             // be a defined ClusterSize value, otherwise an ApplicationException is thrown.
-            var val = lpSectorsPerCluster * lpBytesPerSector;
+            var bytesPerCluster = lpSectorsPerCluster * lpBytesPerSector;
 
             // Enum.IsDefined requires the value in the enum's underlying type, so the uint is
             // passed as int here.
-            if (!Enum.IsDefined(typeof(ClusterSize), (int)val))
+            if (!Enum.IsDefined(typeof(ClusterSize), (int)bytesPerCluster))
             {
-                throw new ApplicationException($"{val} is not a supported cluster size");
+                throw new ApplicationException($"{bytesPerCluster} is not a supported cluster size");
             }
 
-            return (ClusterSize)val;
+            return (ClusterSize)bytesPerCluster;
         }
 
         /// <summary>

@@ -97,16 +97,16 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
 
         TimeSpan GetIdleTime()
         {
-            var lastInPut = new LASTINPUTINFO
+            var lastInput = new LASTINPUTINFO
             {
                 cbSize = (uint)Marshal.SizeOf(new LASTINPUTINFO())
             };
-            GetLastInputInfo(ref lastInPut);
+            GetLastInputInfo(ref lastInput);
 
             // The subtraction is done in int and then cast to uint so it still works when the tick
             // counter wraps. For example, dwTime 4294967000 becomes -296 as int, and a TickCount
             // of 704 then gives 1000 ms.
-            return TimeSpan.FromMilliseconds((uint)(Environment.TickCount - (int)lastInPut.dwTime));
+            return TimeSpan.FromMilliseconds((uint)(Environment.TickCount - (int)lastInput.dwTime));
         }
 
         public virtual void OnPropertyChanged(string propertyName)
