@@ -20,7 +20,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
     private string _libraryPath;
     private SteamClientCloser _steamClientCloser;
 
-    #region Indications m√©tiers
+    #region Indications métiers
 
     public string Title
     {
@@ -60,7 +60,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
 
     #endregion
 
-    #region Etat de la t√¢che
+    #region Etat de la tâche
 
     public WorkloadState State
     {
