@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using Windows64 = System.Windows.Application;
+using Application = System.Windows.Application;
 
 namespace Evtanix.GameLibraryOptimizer.Gui.Models
 {
@@ -34,7 +34,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             {
                 // Watcher events come in on a worker thread; the lists are replaced on the UI thread.
                 _fileSystemWatcher = new FileSystemWatcher(directory, Path.GetFileName(SteamConfiguration.AppInfoVdf));
-                _fileSystemWatcher.Changed += (sender, e) => { Windows64.Current?.Dispatcher.Invoke(Refresh); };
+                _fileSystemWatcher.Changed += (sender, e) => { Application.Current?.Dispatcher.Invoke(Refresh); };
                 _fileSystemWatcher.EnableRaisingEvents = true;
             }
         }

@@ -9,7 +9,7 @@ using System.Reactive.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows;
-using Windows64 = System.Windows.Application;
+using Application = System.Windows.Application;
 
 namespace Evtanix.GameLibraryOptimizer.Gui.Models
 {
@@ -134,9 +134,9 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
 
             // Handlers run on the UI dispatcher because they change Applications. Events are
             // dropped when no WPF application is running.
-            _fileSystemWatcher.Created += (sender, e) => { Windows64.Current?.Dispatcher.Invoke(() => OnFileCreated(sender, e)); };
-            _fileSystemWatcher.Deleted += (sender, e) => { Windows64.Current?.Dispatcher.Invoke(() => OnFileDeleted(sender, e)); };
-            _fileSystemWatcher.Renamed += (sender, e) => { Windows64.Current?.Dispatcher.Invoke(() => OnFileRenamed(sender, e)); };
+            _fileSystemWatcher.Created += (sender, e) => { Application.Current?.Dispatcher.Invoke(() => OnFileCreated(sender, e)); };
+            _fileSystemWatcher.Deleted += (sender, e) => { Application.Current?.Dispatcher.Invoke(() => OnFileDeleted(sender, e)); };
+            _fileSystemWatcher.Renamed += (sender, e) => { Application.Current?.Dispatcher.Invoke(() => OnFileRenamed(sender, e)); };
             _fileSystemWatcher.Path = steamPath;
             // The watcher starts before the first scan, so files that appear during the scan still
             // raise events.

@@ -6,7 +6,7 @@ using System.IO;
 using System.Reactive.Linq;
 using System.Threading;
 using ValveKeyValue;
-using Windows64 = System.Windows.Application;
+using Application = System.Windows.Application;
 
 namespace Evtanix.GameLibraryOptimizer.Gui.Models
 {
@@ -46,7 +46,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             _mainLibraryPathPath = SteamConfiguration.SteamPath;
             // Watcher events come in on a worker thread, so list changes are moved to the UI
             // dispatcher. When no WPF application is running, the change is dropped.
-            _fileSystemWatcher.Changed += (sender, e) => { Windows64.Current?.Dispatcher.Invoke(() => OnFileChanged(sender, e)); };
+            _fileSystemWatcher.Changed += (sender, e) => { Application.Current?.Dispatcher.Invoke(() => OnFileChanged(sender, e)); };
             _fileSystemWatcher.Path = Path.GetDirectoryName(_filePath);
             // The directory and file-name filter narrow the watcher to the folder list file alone.
             _fileSystemWatcher.Filter = Path.GetFileName(_filePath);

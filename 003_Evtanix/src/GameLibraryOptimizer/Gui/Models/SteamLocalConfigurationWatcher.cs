@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using ValveKeyValue;
-using Windows64 = System.Windows.Application;
+using Application = System.Windows.Application;
 
 namespace Evtanix.GameLibraryOptimizer.Gui.Models
 {
@@ -34,7 +34,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             {
                 // Watcher events come in on a worker thread; the scores are updated on the UI thread.
                 _fileSystemWatcher = new FileSystemWatcher(SteamConfiguration.UserDataFolder, LOCAL_CONFIGURATION_FILE_NAME) { IncludeSubdirectories = true };
-                _fileSystemWatcher.Changed += (sender, e) => { Windows64.Current?.Dispatcher.Invoke(Refresh); };
+                _fileSystemWatcher.Changed += (sender, e) => { Application.Current?.Dispatcher.Invoke(Refresh); };
                 _fileSystemWatcher.EnableRaisingEvents = true;
             }
         }
