@@ -71,7 +71,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
 
       public void OnOptimizationStepCompleted(OptimizeApplications Sender) {
          // Only the workload that started the optimization may report on it.
-         if (Sender == null || (object)Sender != _optimizationWorkload) {
+         if (Sender == null || Sender != _optimizationWorkload) {
             throw new ApplicationException("wrong sender");
          }
          var newSettingsSnapshot = CreateSettingsSnapshot();
@@ -85,7 +85,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
       }
 
       public void OnOptimizationCompleted(OptimizeApplications Sender) {
-         if (Sender == null || (object)Sender != _optimizationWorkload) {
+         if (Sender == null || Sender != _optimizationWorkload) {
             throw new ApplicationException("wrong sender");
          }
          // The snapshot creator is updated only if moves were planned.
@@ -103,7 +103,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
       }
 
       public void OnOptimizationAborted(OptimizeApplications Sender) {
-         if (Sender == null || (object)Sender != _optimizationWorkload) {
+         if (Sender == null || Sender != _optimizationWorkload) {
             throw new ApplicationException("wrong sender");
          }
          _optimizationWorkload = null;

@@ -343,14 +343,14 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                 _optimizationPlanner.OnOptimizationCompleted(this);
                 messageFormat = "optimize libraries: status={0}";
                 messageParameters = new object[] { State };
-                Logger.Info("" + messageFormat, messageParameters);
+                Logger.Info(messageFormat, messageParameters);
             }
             else if (State == WorkloadState.Failled)
             {
                 _optimizationPlanner.OnOptimizationAborted(this);
                 messageFormat = "optimize libraries: status={0}, error='{1}'";
                 messageParameters = new object[] { State, ErrorMessage };
-                Logger.Error("" + messageFormat, messageParameters);
+                Logger.Error(messageFormat, messageParameters);
             }
             else if (State == WorkloadState.Canceled)
             {
@@ -359,14 +359,14 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                     _optimizationPlanner.OnOptimizationAborted(this);
                     messageFormat = "optimize libraries: status={0}";
                     messageParameters = new object[] { State };
-                    Logger.Info("" + messageFormat, messageParameters);
+                    Logger.Info(messageFormat, messageParameters);
                 }
             }
             else
             {
                 messageFormat = "optimize libraries: status={0}";
                 messageParameters = new object[] { State };
-                Logger.Info("" + messageFormat, messageParameters);
+                Logger.Info(messageFormat, messageParameters);
             }
         }
         #endregion

@@ -339,19 +339,19 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             {
                 messageFormat = "scan application: status={0}, id='{1}', name='{2}', path='{3}', error='{4}'";
                 messageParameters = new object[] { State, _application.Id, _application.Name, _application.DirectoryPath, ErrorMessage };
-                Logger.Error("" + messageFormat, messageParameters);
+                Logger.Error(messageFormat, messageParameters);
             }
             else if (State == WorkloadState.Completed)
             {
                 messageFormat = "scan application: status={0}, id='{1}', name='{2}', path='{3}', size={4}, nbFiles={5}";
                 messageParameters = new object[] { State, _application.Id, _application.Name, _application.DirectoryPath, _application.PersistedData.LogicalSize, _application.PersistedData.NbFiles };
-                Logger.Info("" + messageFormat, messageParameters);
+                Logger.Info(messageFormat, messageParameters);
             }
             else if (!((WorkloadState)before == WorkloadState.Ready && State == WorkloadState.Canceled))
             {
                 messageFormat = "scan application: status={0}, id='{1}', name='{2}', path='{3}'";
                 messageParameters = new object[] { State, _application.Id, _application.Name, _application.DirectoryPath };
-                Logger.Info("" + messageFormat, messageParameters);
+                Logger.Info(messageFormat, messageParameters);
             }
         }
         #endregion

@@ -47,7 +47,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
 
             foreach (SteamApplication app in Applications.Where(x => !File.Exists(x.ManifestPath)).ToArray())
             {
-                (app.PersistedData as INotifyPropertyChanged).PropertyChanged -= OnApplicationPersistedDataChanged;
+                app.PersistedData.PropertyChanged -= OnApplicationPersistedDataChanged;
                 Applications.Remove(app);
                 _applicationList.DeleteApplication(Path, app.Id);
             }
@@ -72,7 +72,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                 var app = _applicationList.GetOrCreateApplication(Path, appId);
                 if (app == null)
                     return;
-                (app.PersistedData as INotifyPropertyChanged).PropertyChanged += OnApplicationPersistedDataChanged;
+                app.PersistedData.PropertyChanged += OnApplicationPersistedDataChanged;
                 Applications.Add(app);
             }
             catch (Exception error)

@@ -215,7 +215,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                 {
                     if (app.Id.Equals(appId))
                     {
-                        (app.PersistedData as INotifyPropertyChanged).PropertyChanged -= OnApplicationPersistedDataChanged;
+                        app.PersistedData.PropertyChanged -= OnApplicationPersistedDataChanged;
                         // Removing inside the foreach is only allowed because the loop breaks
                         // right after; another MoveNext on the changed list would throw.
                         Applications.Remove(app);
