@@ -68,7 +68,6 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
 
             Byte[] AppInfoVdfBuffer = File.ReadAllBytes(FileName);
 
-            // The literal 40 in the icon suffix check below must stay equal to this value.
             const int ICONSUFFIXOFFSET = 40;
 
             Byte[] AppIdPrefixSequence = new Byte[] { 0x00, 0x02, 0x61, 0x70, 0x70, 0x69, 0x64, 0x00 };
@@ -92,7 +91,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                     AppIdValue = LE2INT(AppIdFoundValue);
                 }
 
-                if (IsSubArrayEqual(AppInfoVdfBuffer, i, IconPrefixSequence) && IsSubArrayEqual(AppInfoVdfBuffer, i + IconPrefixSequence.Length + 40, IconSuffixSequence))
+                if (IsSubArrayEqual(AppInfoVdfBuffer, i, IconPrefixSequence) && IsSubArrayEqual(AppInfoVdfBuffer, i + IconPrefixSequence.Length + ICONSUFFIXOFFSET, IconSuffixSequence))
                 {
                     Array.Copy(AppInfoVdfBuffer, i + IconPrefixSequence.Length, IconFoundValue, 0, IconFoundValue.Length);
                     // ASCII decoding turns any byte above 0x7F into '?'.
