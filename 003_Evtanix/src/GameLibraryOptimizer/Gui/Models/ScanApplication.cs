@@ -30,7 +30,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
         public event PropertyChangedEventHandler PropertyChanged;
 
         private SteamApplication _application;
-        private CancellationTokenSource _cancellationToken = new CancellationTokenSource();
+        private CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
         private PauseTokenSource _pauseTokenSource = new PauseTokenSource();
         private bool _updateProgression;
 
@@ -167,7 +167,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             if (state != WorkloadState.Ready)
                 throw new ApplicationException("task already started");
             State = WorkloadState.Started;
-            Task.Run(async () => await Work(_cancellationToken.Token, _pauseTokenSource.Token));
+            Task.Run(async () => await Work(_cancellationTokenSource.Token, _pauseTokenSource.Token));
         }
 
         public bool CanPause => state == WorkloadState.Started;
@@ -202,7 +202,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             // Otherwise Work never ran, so the state is set here.
             if (stateBefore.IsRunning())
             {
-                _cancellationToken.Cancel();
+                _cancellationTokenSource.Cancel();
                 // The pause must be cleared, or a loop blocked in WaitWhilePausedAsync would never
                 // wake to see the cancellation.
                 _pauseTokenSource.IsPaused = false;

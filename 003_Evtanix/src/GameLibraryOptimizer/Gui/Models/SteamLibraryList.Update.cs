@@ -15,7 +15,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
         private void UpdateList()
         {
             var paths = new List<string>();
-            foreach (string path in new[] { _mainLibraryPathPath }.Concat(GetLibraryPathsFromFile()))
+            foreach (string path in new[] { _mainLibraryPath }.Concat(GetLibraryPathsFromFile()))
             {
                 if (string.IsNullOrEmpty(path))
                     continue;

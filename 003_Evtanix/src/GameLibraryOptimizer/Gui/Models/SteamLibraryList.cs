@@ -16,7 +16,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
         private DriveList _driveList;
         private SteamApplicationList _applicationList;
         private string _filePath;
-        private string _mainLibraryPathPath;
+        private string _mainLibraryPath;
         /// <summary>
         /// Switches only the watcher on the folder list file; each library's own watcher is toggled
         /// through its own RealTime.
@@ -43,7 +43,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
                 return;
 
             _filePath = SteamConfiguration.LibraryFoldersVdf;
-            _mainLibraryPathPath = SteamConfiguration.SteamPath;
+            _mainLibraryPath = SteamConfiguration.SteamPath;
             // Watcher events come in on a worker thread, so list changes are moved to the UI
             // dispatcher. When no WPF application is running, the change is dropped.
             _fileSystemWatcher.Changed += (sender, e) => { Application.Current?.Dispatcher.Invoke(() => OnFileChanged(sender, e)); };
