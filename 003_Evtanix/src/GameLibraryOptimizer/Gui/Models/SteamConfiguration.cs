@@ -7,57 +7,57 @@ using Microsoft.Win32;
 namespace Evtanix.GameLibraryOptimizer.Gui.Models
 {
     /// <summary>
-    /// Контейнер с основными конфигурационными файлами Steam.
+    /// The paths of Steam's main configuration files.
     /// </summary>
     class SteamConfiguration
     {
         /// <summary>
-        /// Установлен ли Steam.
+        /// Whether Steam is installed.
         /// </summary>
         public readonly bool IsInstalled;
 
         /// <summary>
-        /// Путь к Steam.
+        /// Path of Steam's folder.
         /// </summary>
         public readonly string SteamPath;
 
         /// <summary>
-        /// Путь к steam.exe.
+        /// Path of steam.exe.
         /// </summary>
         public readonly string SteamExe;
 
         /// <summary>
-        /// Путь к appinfo.vdf.
+        /// Path of appinfo.vdf.
         /// </summary>
         public readonly string AppInfoVdf;
 
         /// <summary>
-        /// Путь к libraryfolders.vdf.
+        /// Path of libraryfolders.vdf.
         /// </summary>
         public readonly string LibraryFoldersVdf;
 
         /// <summary>
-        /// Путь к иконкам приложений.
+        /// Path of the applications' icons.
         /// </summary>
         public readonly string ApplicationIconsFolder;
 
         /// <summary>
-        /// Путь к stats_log.txt.
+        /// Path of stats_log.txt.
         /// </summary>
         public readonly string StatsLogTxt;
 
         /// <summary>
-        /// Путь к stats_log.previous.txt.
+        /// Path of stats_log.previous.txt.
         /// </summary>
         public readonly string StatsLogPreviousTxt;
 
         /// <summary>
-        /// Путь к каталогу служебной информации.
+        /// Path of the users' data folder.
         /// </summary>
         public readonly string UserDataFolder;
 
         /// <summary>
-        /// Создать контейнер с основными конфигурационными файлами Steam.
+        /// Reads the paths of Steam's main configuration files.
         /// </summary>
         public SteamConfiguration()
         {
