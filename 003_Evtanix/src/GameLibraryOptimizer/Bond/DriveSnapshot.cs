@@ -41,7 +41,7 @@ namespace Evtanix.GameLibraryOptimizer.Bond {
 
             var Delta = Math.Max(ReservedForLibraries, Other.ReservedForLibraries)
                       - Math.Min(ReservedForLibraries, Other.ReservedForLibraries);
-            if (Delta > 0.05 * ReservedForLibraries) { ;
+            if (Delta > 0.05 * ReservedForLibraries) {
                 Logger.Trace("DriveSnapshot.NearlyEquals() returned false: ReservedForLibraries != Other.ReservedForLibraries, Path='{0}', delta={1}", Path, Delta);
                 return false;
             }

@@ -9,10 +9,6 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
 {
     partial class OptimizationSnapshotCreator
     {
-        /// <summary>
-        /// Compares the current drive state with the output that was recorded after the last
-        /// optimization.
-        /// </summary>
         private static Logger Logger = LogManager.GetLogger(typeof(OptimizationSnapshotCreator).FullName);
 
         UserData _userData;
@@ -26,6 +22,10 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             _applicationList = ApplicationList;
         }
 
+        /// <summary>
+        /// Compares the current drive state with the output that was recorded after the last
+        /// optimization.
+        /// </summary>
         public bool IsOutputSnapshotUpToDate
         {
             get
