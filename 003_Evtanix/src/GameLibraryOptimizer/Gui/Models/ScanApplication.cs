@@ -30,7 +30,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
         public event PropertyChangedEventHandler PropertyChanged;
 
         private SteamApplication _application;
-        private CancellationTokenSource _cancellationToken = new CancellationTokenSource();
+        private CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
         private PauseTokenSource _pauseTokenSource = new PauseTokenSource();
         private bool _updateProgression;
 
@@ -167,7 +167,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             if (state != WorkloadState.Ready)
                 throw new ApplicationException("task already started");
             State = WorkloadState.Started;
-            Task.Run(async () => await Work(_cancellationToken.Token, _pauseTokenSource.Token));
+            Task.Run(async () => await Work(_cancellationTokenSource.Token, _pauseTokenSource.Token));
         }
 
         public bool CanPause => state == WorkloadState.Started;
@@ -202,7 +202,7 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             // Otherwise Work never ran, so the state is set here.
             if (stateBefore.IsRunning())
             {
-                _cancellationToken.Cancel();
+                _cancellationTokenSource.Cancel();
                 // The pause must be cleared, or a loop blocked in WaitWhilePausedAsync would never
                 // wake to see the cancellation.
                 _pauseTokenSource.IsPaused = false;
@@ -339,19 +339,19 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models
             {
                 messageFormat = "scan application: status={0}, id='{1}', name='{2}', path='{3}', error='{4}'";
                 messageParameters = new object[] { State, _application.Id, _application.Name, _application.DirectoryPath, ErrorMessage };
-                Logger.Error("" + messageFormat, messageParameters);
+                Logger.Error(messageFormat, messageParameters);
             }
             else if (State == WorkloadState.Completed)
             {
                 messageFormat = "scan application: status={0}, id='{1}', name='{2}', path='{3}', size={4}, nbFiles={5}";
                 messageParameters = new object[] { State, _application.Id, _application.Name, _application.DirectoryPath, _application.PersistedData.LogicalSize, _application.PersistedData.NbFiles };
-                Logger.Info("" + messageFormat, messageParameters);
+                Logger.Info(messageFormat, messageParameters);
             }
             else if (!((WorkloadState)before == WorkloadState.Ready && State == WorkloadState.Canceled))
             {
                 messageFormat = "scan application: status={0}, id='{1}', name='{2}', path='{3}'";
                 messageParameters = new object[] { State, _application.Id, _application.Name, _application.DirectoryPath };
-                Logger.Info("" + messageFormat, messageParameters);
+                Logger.Info(messageFormat, messageParameters);
             }
         }
         #endregion
