@@ -35,16 +35,16 @@ namespace Evtanix.GameLibraryOptimizer.Gui.Models {
 
       public event PropertyChangedEventHandler PropertyChanged;
 
-      private List<IWorkload> P_Workloads;
+      private List<IWorkload> _workloads;
       public List<IWorkload> Workloads {
          get {
-            return P_Workloads;
+            return _workloads;
          }
          private set {
-            if (Object.Equals(P_Workloads, value)) {
+            if (Object.Equals(_workloads, value)) {
                return;
             }
-            P_Workloads = value;
+            _workloads = value;
             OnPropertyChanged("Workloads");
          }
       }
