@@ -7,57 +7,57 @@ using Microsoft.Win32;
 namespace Evtanix.GameLibraryOptimizer.Gui.Models
 {
     /// <summary>
-    /// The paths of Steam's main configuration files.
+    /// Контейнер с основными конфигурационными файлами Steam.
     /// </summary>
     class SteamConfiguration
     {
         /// <summary>
-        /// Whether Steam is installed.
+        /// Установлен ли Steam.
         /// </summary>
         public readonly bool IsInstalled;
 
         /// <summary>
-        /// Path of Steam's folder.
+        /// Путь к Steam.
         /// </summary>
         public readonly string SteamPath;
 
         /// <summary>
-        /// Path of steam.exe.
+        /// Путь к steam.exe.
         /// </summary>
         public readonly string SteamExe;
 
         /// <summary>
-        /// Path of appinfo.vdf.
+        /// Путь к appinfo.vdf.
         /// </summary>
         public readonly string AppInfoVdf;
 
         /// <summary>
-        /// Path of libraryfolders.vdf.
+        /// Путь к libraryfolders.vdf.
         /// </summary>
         public readonly string LibraryFoldersVdf;
 
         /// <summary>
-        /// Path of the applications' icons.
+        /// Путь к иконкам приложений.
         /// </summary>
         public readonly string ApplicationIconsFolder;
 
         /// <summary>
-        /// Path of stats_log.txt.
+        /// Путь к stats_log.txt.
         /// </summary>
         public readonly string StatsLogTxt;
 
         /// <summary>
-        /// Path of stats_log.previous.txt.
+        /// Путь к stats_log.previous.txt.
         /// </summary>
         public readonly string StatsLogPreviousTxt;
 
         /// <summary>
-        /// Path of the users' data folder.
+        /// Путь к каталогу служебной информации.
         /// </summary>
         public readonly string UserDataFolder;
 
         /// <summary>
-        /// Reads the paths of Steam's main configuration files.
+        /// Создать контейнер с основными конфигурационными файлами Steam.
         /// </summary>
         public SteamConfiguration()
         {
